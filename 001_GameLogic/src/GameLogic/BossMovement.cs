@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DefaultNamespace.Controller;
-using Framework.Manager;
 using GameLogic.SceneObject;
 using Pages;
 using GARMEREL.Frame.Manager.Managers;

@@ -1,6 +1,4 @@
-using Framework.Manager;
 using GameLogic.SceneObject;
-using GARMEREL.Frame.Base.Extensions;
 using GARMEREL.Frame.Manager.Managers.PageManager;
 using GARMEREL.Frame.Manager.Managers.PageManager.Page;
 using UnityEngine;

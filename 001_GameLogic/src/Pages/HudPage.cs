@@ -1,6 +1,4 @@
 using System;
-using GARMEREL.Frame.Base;
-using GARMEREL.Frame.Base.Extensions;
 using GARMEREL.Frame.Common;
 using GARMEREL.Frame.Manager.Managers;
 using GARMEREL.Frame.Manager.Managers.PageManager;
@@ -80,6 +78,7 @@ namespace Pages
 
          public override void OnUpdate()
          {
+             CheckAimPot();
              UpdateTypeWriter();
          }
 

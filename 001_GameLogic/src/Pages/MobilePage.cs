@@ -1,6 +1,4 @@
 using Controller;
-using Framework.Manager;
-using GARMEREL.Frame.Base.Extensions;
 using GARMEREL.Frame.Components;
 using GARMEREL.Frame.Manager.Managers.PageManager;
 using GARMEREL.Frame.Manager.Managers.PageManager.Page;

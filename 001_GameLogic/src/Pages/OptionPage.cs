@@ -1,6 +1,3 @@
-using Framework.Manager;
-using Input;
-using GARMEREL.Frame.Base.Extensions;
 using GARMEREL.Frame.Manager.Managers;
 using GARMEREL.Frame.Manager.Managers.PageManager;
 using GARMEREL.Frame.Manager.Managers.PageManager.Page;

@@ -1,6 +1,4 @@
 using System;
-using GARMEREL.Frame.Base;
-using GARMEREL.Frame.Base.Extensions;
 using GARMEREL.Frame.Manager.Managers.PageManager;
 using GARMEREL.Frame.Manager.Managers.PageManager.Page;
 using TMPro;

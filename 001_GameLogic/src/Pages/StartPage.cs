@@ -1,6 +1,4 @@
 using DefaultNamespace.Controller;
-using Framework.Manager;
-using GARMEREL.Frame.Base.Extensions;
 using GARMEREL.Frame.Manager.Managers;
 using GARMEREL.Frame.Manager.Managers.PageManager;
 using GARMEREL.Frame.Manager.Managers.PageManager.Page;

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Text;
 using System.Diagnostics;
 using System.Reflection;
+using Debug = UnityEngine.Debug;
 
 
 namespace GARMEREL.Frame.Common.Debugger {

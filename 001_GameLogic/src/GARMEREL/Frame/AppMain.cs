@@ -58,7 +58,14 @@ namespace GARMEREL.Frame
 
         private void OnApplicationPause(bool pauseStatus)
         {
-            
+            if (pauseStatus)
+            {
+                timer.AppPaused();
+            }
+            else
+            {
+                timer.AppPauseResume();
+            }
         }
 
         private void OnDestroy()

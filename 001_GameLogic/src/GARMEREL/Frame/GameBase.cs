@@ -27,8 +27,8 @@ namespace GARMEREL.Frame
         {
             this.timer = timer;
             RMDebug.Log("[Game]启动游戏");
-            timer.AddListener(TimerType.UPDATE, _Update);
-            timer.AddListener(TimerType.FIXED_UPDATE, _FixedUpdate);
+            timer.AddListener(TimerType.GameUpdate, _Update);
+            timer.AddListener(TimerType.GameFixedUpdate, _FixedUpdate);
             controllerManager = Global.GetManager<ControllerManager>();
             controllerManager.InitControllers();
             Start();
@@ -40,8 +40,8 @@ namespace GARMEREL.Frame
         public void _Exit()
         {
             controllerManager.DestroyControllers();
-            this.timer.RemoveListener(TimerType.UPDATE, _Update);
-            this.timer.RemoveListener(TimerType.FIXED_UPDATE, _FixedUpdate);
+            this.timer.RemoveListener(TimerType.GameUpdate, _Update);
+            this.timer.RemoveListener(TimerType.GameFixedUpdate, _FixedUpdate);
             RMDebug.Log("[Game]结束游戏");
             Exit();
         }

@@ -168,7 +168,7 @@ namespace GARMEREL.Frame.Manager.Managers.PageManager
 
         protected override void OnAfterInit()
         {
-            timer.AddListener(TimerType.Update, Update);
+            timer.AddListener(TimerType.PageUpdate, Update);
         }
 
 

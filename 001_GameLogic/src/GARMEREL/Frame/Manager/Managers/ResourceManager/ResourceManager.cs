@@ -13,7 +13,7 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
     }
     
     /// <summary>
-    /// Reference-managed assets live in managedMap and are released with a frame delay; static
+    /// Reference-managed assets live in managedMap and are released after a delay; static
     /// assets live in nonManagerMap and are only released explicitly.
     /// </summary>
     public class ResourceManager:Manager.ManagerBase.ManagerBase
@@ -32,9 +32,9 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
             managedMap=new Dictionary<string, ResourceLoadHandle>();
             recycleQueue=new Queue<RecycleInfo>();
             nonManagerMap=new Dictionary<string,ResourceLoadHandle>();
-            // Recycling runs on late update, after frame logic has had a chance to load the same
-            // paths again.
-            timer.AddListener(TimerType.LATE_UPDATE, RecycleUpdate);
+            // Recycling runs on the resource manager's channel, once a second, so
+            // delayTimeOfUnloadResource counts seconds.
+            timer.AddListener(TimerType.ResMgr, RecycleUpdate);
         }
 
         protected override void OnAfterInit()
@@ -61,7 +61,7 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
             nonManagerMap.Clear();
 
             recycleQueue.Clear();
-            timer.RemoveListener(TimerType.LATE_UPDATE, RecycleUpdate);
+            timer.RemoveListener(TimerType.ResMgr, RecycleUpdate);
         }
 
         /// <summary>
