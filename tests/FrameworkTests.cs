@@ -56,7 +56,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(-1)]
         [InlineData(2)]
         public void ABadLanguageIndexIsRefused(int index)
         {

@@ -1,22 +1,14 @@
-// Stand-in for Unity's ResourceManagement async operation handle: result, status and Completed callbacks.
+// Stand-in for Unity's ResourceManagement async operation handle: result and Completed callbacks.
 using System;
 using System.Collections;
 
 namespace UnityEngine.ResourceManagement.AsyncOperations;
-
-public enum AsyncOperationStatus
-{
-    None,
-    Succeeded,
-    Failed
-}
 
 internal class AsyncOperation<T>
 {
     readonly Func<object> load;
     internal bool done;
     internal T result;
-    internal AsyncOperationStatus status;
     internal Action<AsyncOperationHandle<T>> completed;
 
     internal AsyncOperation(Func<object> load)
@@ -33,7 +25,6 @@ internal class AsyncOperation<T>
         done = true;
         object o = load();
         result = o is T t ? t : default;
-        status = result == null ? AsyncOperationStatus.Failed : AsyncOperationStatus.Succeeded;
         Action<AsyncOperationHandle<T>> callbacks = completed;
         completed = null;
         callbacks?.Invoke(new AsyncOperationHandle<T>(this));
@@ -50,9 +41,7 @@ public struct AsyncOperationHandle<T> : IEnumerator
         this.op = op;
     }
 
-    public bool IsDone => op.done;
     public T Result => op.result;
-    public AsyncOperationStatus Status => op.status;
 
     // Added after completion, the callback runs at once.
     public event Action<AsyncOperationHandle<T>> Completed

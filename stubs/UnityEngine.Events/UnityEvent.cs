@@ -17,8 +17,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
-        public void RemoveAllListeners() => listeners.Clear();
-
         // Calls the listeners registered when Invoke starts, in order of adding.
         public void Invoke()
         {
@@ -37,8 +35,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
 
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -10,14 +10,9 @@ namespace UnityEngine.Rendering.Universal
 
     public enum RenderPassEvent
     {
-        BeforeRendering = 0,
-        BeforeRenderingOpaques = 250,
         AfterRenderingOpaques = 300,
-        BeforeRenderingTransparents = 450,
-        AfterRenderingTransparents = 500,
         BeforeRenderingPostProcessing = 550,
         AfterRenderingPostProcessing = 600,
-        AfterRendering = 1000,
     }
 
     public struct RenderTargetHandle
@@ -27,9 +22,6 @@ namespace UnityEngine.Rendering.Universal
         public static readonly RenderTargetHandle CameraTarget = new RenderTargetHandle { id = -1 };
 
         public void Init(string shaderProperty) => id = Shader.PropertyToID(shaderProperty);
-
-        public RenderTargetIdentifier Identifier() =>
-            id == -1 ? BuiltinRenderTextureType.CameraTarget : new RenderTargetIdentifier(id);
     }
 
     public struct CameraData
@@ -83,9 +75,6 @@ namespace UnityEngine.Rendering.Universal
         public readonly List<ScriptableRendererFeature> rendererFeatures = new List<ScriptableRendererFeature>();
 
         public RenderTargetIdentifier cameraColorTarget { get; set; } = BuiltinRenderTextureType.CameraTarget;
-
-        // Passes enqueued for the frame being rendered.
-        public IReadOnlyList<ScriptableRenderPass> activeRenderPassQueue => queue;
 
         // Stand-in driver: calls Create on the feature, then keeps it for every Render.
         public void AddRendererFeature(ScriptableRendererFeature feature)

@@ -214,8 +214,6 @@ public sealed class GameObject : Object
         }
         return null;
     }
-
-    public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 }
 
 public class Component : Object
@@ -285,16 +283,5 @@ public class MonoBehaviour : Behaviour
             Engine.Coroutines.Add(c);
         }
         return c;
-    }
-
-    public void StopAllCoroutines()
-    {
-        foreach (Coroutine c in Engine.Coroutines)
-        {
-            if (c.owner == this)
-            {
-                c.done = true;
-            }
-        }
     }
 }

@@ -132,7 +132,6 @@ public enum CursorLockMode
 public static class Cursor
 {
     public static CursorLockMode lockState { get; set; }
-    public static bool visible { get; set; } = true;
 }
 
 public static class Random

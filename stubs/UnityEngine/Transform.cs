@@ -35,12 +35,6 @@ public class Transform : Component
         set => localPos = value;
     }
 
-    public Quaternion localRotation
-    {
-        get => localRot;
-        set => localRot = value;
-    }
-
     public Vector3 localScale
     {
         get => localScl;

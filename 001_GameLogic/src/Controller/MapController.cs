@@ -86,10 +86,5 @@ namespace Controller
         {
             return activeRoom?.Transform;
         }
-
-        public override void OnDestroy()
-        {
-            onRoomActivated = null;
-        }
     }
 }

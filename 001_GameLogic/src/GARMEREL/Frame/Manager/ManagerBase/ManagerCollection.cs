@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GARMEREL.Frame.Common.Debugger;
 using GARMEREL.Frame.Common.RMTimer;
 
 namespace GARMEREL.Frame.Manager.ManagerBase
@@ -48,7 +47,6 @@ namespace GARMEREL.Frame.Manager.ManagerBase
             {
                 manager.AfterInit();
             }
-            RMDebug.Log("[ManagerCollection]管理器初始化完成");
         }
 
         public T GetManager<T>() where T : ManagerBase
