@@ -8,13 +8,14 @@ using GARMEREL.Frame.Manager.Managers.PageManager;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
 
 namespace Example
 {
     public static class Commands
     {
-        public const string HELP = "commands: key <KeyCode> | click <path> | slider <path> <value> | dropdown <path> <index> | press|drag|release <path> <x> <y> | frames <n> | seconds <s> | show | quit";
+        public const string HELP = "commands: key <KeyCode> | click <path> | slider <path> <value> | dropdown <path> <index> | press|drag|release <path> <x> <y> | mouse <dx> <dy> | frames <n> | seconds <s> | show | quit";
 
         /// <summary>
         /// Runs one command; an action is followed by one frame, so the game sees it.
@@ -51,6 +52,10 @@ namespace Example
                         break;
                     case "release":
                         Find<IPointerUpHandler>(args[1]).OnPointerUp(Pointer(Number(args[2]), Number(args[3])));
+                        break;
+                    case "mouse":
+                        Input.SetAxis("Mouse X", Number(args[1]));
+                        Input.SetAxis("Mouse Y", Number(args[2]));
                         break;
                     case "frames":
                         EngineLoop.RunFrames(int.Parse(args[1]));
@@ -153,6 +158,18 @@ namespace Example
             var player = GameObject.FindWithTag("Player").transform;
             var p = player.position;
             output.WriteLine(FormattableString.Invariant($"player: position ({p.x:0.##}, {p.y:0.##}, {p.z:0.##}) facing {player.eulerAngles.y:0.#}°"));
+
+            var processes = UniversalRenderPipeline.lastFrame.blits.Where(b => b.material != null).Select(b => Describe(b.material)).ToList();
+            output.WriteLine("main camera post process: " + (processes.Count == 0 ? "none" : string.Join("; ", processes)));
+        }
+
+        /// <summary>
+        /// A post process's material: its shader, the values it got and its keywords.
+        /// </summary>
+        private static string Describe(Material material)
+        {
+            var values = material.GetPropertyNames(MaterialPropertyType.Float).Select(n => FormattableString.Invariant($"{n} {material.GetFloat(n)}"));
+            return $"{material.name} ({string.Join(", ", values)}; keywords: {string.Join(" ", material.shaderKeywords.DefaultIfEmpty("none"))})";
         }
     }
 }

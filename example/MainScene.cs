@@ -1,9 +1,11 @@
 // The start's part of the engine: builds what the game's main scene holds.
 using GameLogic;
 using GARMEREL.Frame;
+using GARMEREL.Frame.UrpExtension.PostProcess;
 using GARMEREL.Frame.Manager.Managers.PageManager;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering;
 
 namespace Example
 {
@@ -44,7 +46,11 @@ namespace Example
             interactProxy.holdPos = Child(camera, "hold").transform;
             interactProxy.rayLength = 2;
 
-            foreach (var root in new[] { app, uiCamera, eventSystem, canvas, uiAudio, player })
+            var volume = Root("Global Volume");
+            var profile = volume.AddComponent<Volume>().profile = ScriptableObject.CreateInstance<VolumeProfile>();
+            profile.Add<RetroPostProcess>().intensity.value = 1;
+
+            foreach (var root in new[] { app, uiCamera, eventSystem, canvas, uiAudio, player, volume })
             {
                 root.SetActive(true);
             }

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
+using System.Text.RegularExpressions;
+using System.IO;
 using GARMEREL.Frame.Common.Debugger;
 using GARMEREL.Frame.Common.RMTimer;
 using UnityEngine;
@@ -128,17 +129,21 @@ namespace Tests
             Assert.Equal((LogType.Error, true), (logs[5].type, logs[5].text.EndsWith("assert 1")));
         }
 
+        /// <summary>
+        /// The started game hooked the log event: each message reaches the log file until UnInit.
+        /// </summary>
         [Fact]
-        public void InitHooksTheLogEventAndUnInitUnhooksIt()
+        public void LogsReachTheLogFileUntilUnInit()
         {
-            var field = typeof(Application).GetField("logMessageReceivedThreaded", BindingFlags.Static | BindingFlags.NonPublic);
-            int Hooks() => (field.GetValue(null) as Delegate)?.GetInvocationList().Count(d => d.Method.DeclaringType == typeof(RMDebug)) ?? 0;
-            int before = Hooks();
-
-            RMDebug.Init();
-            Assert.Equal(before + 1, Hooks());
+            var marker = Guid.NewGuid().ToString("N");
+            string Logged() => string.Concat(Directory.GetFiles("Logs/EditorLog").Select(File.ReadAllText));
+            RMDebug.LogWarning("kept " + marker);
             RMDebug.UnInit();
-            Assert.Equal(before, Hooks());
+            RMDebug.Log("dropped " + marker);
+            RMDebug.Init();
+
+            Assert.Matches(new Regex(@"\[Warning\] \[.*\] : kept " + marker + @"\r?\n.*RMDebug\.LogWarning", RegexOptions.Singleline), Logged());
+            Assert.DoesNotContain("dropped " + marker, Logged());
         }
 
         [Fact]

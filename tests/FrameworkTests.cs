@@ -14,7 +14,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.UI;
-using UrpExtension.PostProcess.Base;
 using Xunit;
 
 namespace Tests
@@ -272,12 +271,23 @@ namespace Tests
             Res.UnLoadAssets(new[] { SYNC, SYNC, ASYNC });
         }
 
+        /// <summary>
+        /// The game's first batch load, started by a page-load callback while the queues run.
+        /// </summary>
         [Fact]
         public void ABatchLoadFinishesEveryHandleOfItsPack()
         {
             var paths = new[] { "Audio/music.wav", "Audio/click.wav" };
-            var pack = Res.LoadAssetsAsync(paths);
-            EngineLoop.RunFrames(3);
+            AsyncHandlePack pack = null;
+            var locked = Global.GameInfo.isLockPlayer;
+            Assert.Empty(Logs.Errors(() =>
+            {
+                var id = Global.PageManager.OpenPage(PageConst.BOOK_PAGE, _ => pack = Res.LoadAssetsAsync(paths));
+                EngineLoop.RunFrames(3);
+                Global.PageManager.ClosePage(id);
+                EngineLoop.Frame();
+            }));
+            Global.GameInfo.isLockPlayer = locked;
             Assert.All(pack.SourceHandles, h => Assert.Equal(AsyncHandleState.FINISH, h.State));
             Assert.All(paths, p => Assert.NotNull(Res.GetAsset(p)));
             Res.UnLoadAssets(pack);
@@ -371,33 +381,38 @@ namespace Tests
     [Collection("Game")]
     public class RetroPostProcessTests
     {
+        /// <summary>
+        /// Each frame renders the main camera through the renderer asset's feature, which runs the
+        /// main scene's global volume: the material is made once and gets the volume's values.
+        /// </summary>
         [Fact]
-        public void TheRendererFeatureRunsRetro()
+        public void EachFrameRunsTheScenesRetroPostProcess()
         {
-            var saved = VolumeManager.instance.stack;
-            VolumeManager.instance.stack = new VolumeStack();
-            var retro = VolumeManager.instance.stack.AddComponent<RetroPostProcess>();
-            retro.processPoint.value = CustomPostProcessPoint.AfterPostProcess;
-            retro.intensity.value = 1;
-            retro.downSampleCount.value = 4;
-            retro.isPixel.value = true;
-            retro.levelCount.value = 8;
-            var renderer = new ScriptableRenderer();
-            renderer.AddRendererFeature(ScriptableObject.CreateInstance<CustomPostProcessRendererFeature>());
-            var material = Assert.Single(renderer.Render(Camera.main).blits, b => b.material != null).material;
-            (bool, bool) Keywords() => (material.IsKeywordEnabled("_PIXEL"), material.IsKeywordEnabled("_COLOR_LEVEL"));
-            Assert.Equal((0.25f, 8f), (material.GetFloat("_DownSample"), material.GetFloat("_LevelCount")));
-            Assert.Equal((true, false), Keywords());
-            retro.isPixel.value = false;
-            retro.useColorLevel.value = true;
-            Assert.Same(material, Assert.Single(renderer.Render(Camera.main).blits, b => b.material != null).material);
-            Assert.Equal((false, true), Keywords());
-            retro.intensity.value = 0;
-            Assert.DoesNotContain(renderer.Render(Camera.main).blits, b => b.material == material);
-            retro.Dispose();
-            EngineLoop.Frame();
+            var retro = Assert.IsType<RetroPostProcess>(Assert.Single(GameObject.Find("Global Volume").GetComponent<Volume>().profile.components));
+            Material Ran()
+            {
+                EngineLoop.Frame();
+                return UniversalRenderPipeline.lastFrame.blits.SingleOrDefault(b => b.material != null).material;
+            }
+
+            Assert.Contains("Retro Post Process (_BlackMinThreshold 0, _ColorOffsetThreshold 1, _ColorOffsetPixel 1, _DownSample 0.5, _LevelCount 16; keywords: none)", GameFixture.Run("frames 1", "show"));
+            var material = Ran();
+            try
+            {
+                (retro.isPixel.value, retro.useColorLevel.value) = (true, true);
+                Assert.Same(material, Ran());
+                Assert.Equal(new[] { "_PIXEL", "_COLOR_LEVEL" }, material.shaderKeywords);
+                retro.intensity.value = 0;
+                Assert.Null(Ran());
+            }
+            finally
+            {
+                (retro.isPixel.value, retro.useColorLevel.value, retro.intensity.value) = (false, false, 1);
+            }
+
+            Resources.Load<ScriptableRendererData>("universal_renderer").rendererFeatures[0].Dispose();
+            Assert.NotSame(material, Ran());
             Assert.True(material == null);
-            VolumeManager.instance.stack = saved;
         }
     }
 }

@@ -165,7 +165,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MobileDragMovesAndTurnsThePlayerUntilReleased()
+        public void MobileDragAndTheMouseMoveAndTurnThePlayer()
         {
             Play();
             var (position, rotation) = (Player.position, Player.rotation);
@@ -179,6 +179,10 @@ namespace Tests
             var facing = Player.eulerAngles.y;
             Run("press mobile.viewrect 0 0", "drag mobile.viewrect 20 0", "release mobile.viewrect 20 0");
             Assert.True(Math.Abs(Player.eulerAngles.y - facing) > 1);
+
+            facing = Player.eulerAngles.y;
+            Run("mouse 10 0");
+            Assert.Equal(10 * Global.GameInfo.option.mouseSensitivity, (Player.eulerAngles.y - facing + 360) % 360, 3);
             Global.GetController<PlayerController>().NormalizePosition(position, rotation);
         }
 

@@ -239,12 +239,17 @@ namespace Tests
         }
 
         [Fact]
-        public void BossDiesToTheRealKnife()
+        public void BossTipsAndDiesOnlyWithTheRealKnife()
         {
             var boss = Boss(new Vector3(100, 0, 100));
-            Held("real_knife");
-            GameFixture.Run("frames 1");
+            Held("knife");
             Aim(boss.gameObject);
+            Assert.Empty(Logs.Errors(() => GameFixture.Run("key E")));
+            Assert.True(Text("tip_text") == "" && !Info.isNpcDie);
+            Proxy.UseUp();
+            Held("real_knife");
+            GameFixture.Run("frames 2");
+            Assert.Equal(Util.TextUtil.FormatText(Global.MultiLanguageManager.GetValue(109)), Text("tip_text"));
             GameFixture.Run("key E");
             Assert.True(Info.isNpcDie && boss.freeze && Proxy.PickedGo == null && Playing(boss, "npc_die"));
             GameFixture.Run("frames 3");
@@ -448,6 +453,7 @@ namespace Tests
             int before = Stacked();
             Object.DontDestroyOnLoad(Player);
             Object.DontDestroyOnLoad(Global.UiAudio);
+            Object.DontDestroyOnLoad(GameObject.Find("Global Volume"));
             Spawn<LoadScene>().Load("t3_scene");
             made.Add(sceneCamera);
             Assert.NotNull(sceneCamera);

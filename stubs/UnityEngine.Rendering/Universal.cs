@@ -1,4 +1,6 @@
-// Stand-in for URP (UnityEngine.Rendering.Universal): renderer features, passes, camera data; passes run on demand and only record.
+// Stand-in for URP (UnityEngine.Rendering.Universal): the pipeline renders the main camera at the end of
+// each frame of the player loop through the renderer asset's features; passes only record, nothing is drawn.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,6 +8,38 @@ namespace UnityEngine.Rendering.Universal
 {
     public class UniversalRenderPipeline
     {
+        // The renderer asset in the game's data folder (Unity finds it through the graphics settings).
+        private const string RENDERER_ASSET = "universal_renderer";
+
+        private static ScriptableRenderer renderer;
+
+        // Stand-in extra: what the main camera's last frame executed.
+        public static ScriptableRenderContext lastFrame { get; private set; }
+
+        // Called by the player loop at the end of each frame; the renderer is made at the first.
+        internal static void RenderMainCamera()
+        {
+            Camera camera = Camera.main;
+            if (camera == null)
+            {
+                return;
+            }
+            if (renderer == null)
+            {
+                renderer = new ScriptableRenderer(Resources.Load<ScriptableRendererData>(RENDERER_ASSET));
+            }
+            lastFrame = new ScriptableRenderContext();
+            var renderingData = new RenderingData();
+            renderer.Render(lastFrame, ref renderingData);
+        }
+
+        // Called at shutdown: the renderer disposes its features.
+        internal static void Dispose()
+        {
+            renderer?.Dispose();
+            renderer = null;
+            lastFrame = null;
+        }
     }
 
     public enum RenderPassEvent
@@ -17,22 +51,11 @@ namespace UnityEngine.Rendering.Universal
 
     public struct RenderTargetHandle
     {
-        public int id { get; set; }
-
-        public static readonly RenderTargetHandle CameraTarget = new RenderTargetHandle { id = -1 };
-
-        public void Init(string shaderProperty) => id = Shader.PropertyToID(shaderProperty);
-    }
-
-    public struct CameraData
-    {
-        public Camera camera;
-        public ScriptableRenderer renderer;
+        public int id { get; }
     }
 
     public struct RenderingData
     {
-        public CameraData cameraData;
     }
 
     public class UniversalAdditionalCameraData : MonoBehaviour
@@ -57,60 +80,72 @@ namespace UnityEngine.Rendering.Universal
         public abstract void Execute(ScriptableRenderContext context, ref RenderingData renderingData);
     }
 
-    public abstract class ScriptableRendererFeature : ScriptableObject
+    // The renderer asset: the features its renderer runs.
+    public class ScriptableRendererData : ScriptableObject
     {
-        public bool isActive { get; private set; } = true;
+        public List<ScriptableRendererFeature> rendererFeatures = new List<ScriptableRendererFeature>();
+    }
 
-        public void SetActive(bool active) => isActive = active;
-
+    public abstract class ScriptableRendererFeature : ScriptableObject, IDisposable
+    {
         public abstract void Create();
 
         public abstract void AddRenderPasses(ScriptableRenderer renderer, ref RenderingData renderingData);
-    }
 
-    public class ScriptableRenderer
-    {
-        private readonly List<ScriptableRenderPass> queue = new List<ScriptableRenderPass>();
-
-        public readonly List<ScriptableRendererFeature> rendererFeatures = new List<ScriptableRendererFeature>();
-
-        public RenderTargetIdentifier cameraColorTarget { get; set; } = BuiltinRenderTextureType.CameraTarget;
-
-        // Stand-in driver: calls Create on the feature, then keeps it for every Render.
-        public void AddRendererFeature(ScriptableRendererFeature feature)
+        public void Dispose()
         {
-            feature.Create();
-            rendererFeatures.Add(feature);
+            Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
-        public void EnqueuePass(ScriptableRenderPass pass) => queue.Add(pass);
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+    }
 
-        // Stand-in driver: one camera frame. Active features enqueue passes, which then execute
-        // in renderPassEvent order (stable), and the queue is emptied.
+    public class ScriptableRenderer : IDisposable
+    {
+        private readonly List<ScriptableRendererFeature> features;
+        private readonly List<ScriptableRenderPass> queue = new List<ScriptableRenderPass>();
+
+        // Creates each feature of the renderer asset.
+        public ScriptableRenderer(ScriptableRendererData data)
+        {
+            features = data.rendererFeatures;
+            foreach (ScriptableRendererFeature feature in features)
+            {
+                feature.Create();
+            }
+        }
+
+        public RenderTargetIdentifier cameraColorTarget => BuiltinRenderTextureType.CameraTarget;
+
+        public void EnqueuePass(ScriptableRenderPass pass)
+        {
+            queue.Add(pass);
+        }
+
+        // One camera frame: the features enqueue passes, which then execute in renderPassEvent order.
         public void Render(ScriptableRenderContext context, ref RenderingData renderingData)
         {
-            renderingData.cameraData.renderer = this;
-            foreach (var feature in rendererFeatures.ToArray())
+            foreach (ScriptableRendererFeature feature in features)
             {
-                if (feature.isActive)
-                {
-                    feature.AddRenderPasses(this, ref renderingData);
-                }
+                feature.AddRenderPasses(this, ref renderingData);
             }
-            var passes = queue.OrderBy(p => p.renderPassEvent).ToList();
+            List<ScriptableRenderPass> passes = queue.OrderBy(p => p.renderPassEvent).ToList();
             queue.Clear();
-            foreach (var pass in passes)
+            foreach (ScriptableRenderPass pass in passes)
             {
                 pass.Execute(context, ref renderingData);
             }
         }
 
-        public ScriptableRenderContext Render(Camera camera)
+        public void Dispose()
         {
-            var context = new ScriptableRenderContext();
-            var data = new RenderingData { cameraData = new CameraData { camera = camera } };
-            Render(context, ref data);
-            return context;
+            foreach (ScriptableRendererFeature feature in features)
+            {
+                feature.Dispose();
+            }
         }
     }
 }

@@ -1,13 +1,12 @@
-// Stand-in for the SRP volume framework: VolumeComponent, volume parameters, VolumeManager and VolumeStack.
+// Stand-in for the SRP volume framework: Volume, VolumeProfile, VolumeComponent, volume parameters,
+// VolumeManager and VolumeStack.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.Rendering
 {
     public class VolumeComponent : ScriptableObject
     {
-        public bool active = true;
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -15,13 +14,7 @@ namespace UnityEngine.Rendering
     {
         public VolumeComponentMenuForRenderPipelineAttribute(string menu, params Type[] pipelineTypes)
         {
-            this.menu = menu;
-            this.pipelineTypes = pipelineTypes;
         }
-
-        public string menu { get; }
-
-        public Type[] pipelineTypes { get; }
     }
 
     [Serializable]
@@ -29,31 +22,31 @@ namespace UnityEngine.Rendering
     {
         [SerializeField] protected T m_Value;
 
-        public bool overrideState;
-
         public VolumeParameter()
         {
         }
 
-        public VolumeParameter(T value, bool overrideState = false)
+        public VolumeParameter(T value)
         {
             m_Value = value;
-            this.overrideState = overrideState;
         }
 
         public virtual T value
         {
-            get => m_Value;
-            set => m_Value = value;
+            get { return m_Value; }
+            set { m_Value = value; }
         }
 
-        public static implicit operator T(VolumeParameter<T> prop) => prop.value;
+        public static implicit operator T(VolumeParameter<T> prop)
+        {
+            return prop.value;
+        }
     }
 
     [Serializable]
     public class BoolParameter : VolumeParameter<bool>
     {
-        public BoolParameter(bool value, bool overrideState = false) : base(value, overrideState)
+        public BoolParameter(bool value) : base(value)
         {
         }
     }
@@ -61,7 +54,7 @@ namespace UnityEngine.Rendering
     [Serializable]
     public class IntParameter : VolumeParameter<int>
     {
-        public IntParameter(int value, bool overrideState = false) : base(value, overrideState)
+        public IntParameter(int value) : base(value)
         {
         }
     }
@@ -69,20 +62,19 @@ namespace UnityEngine.Rendering
     [Serializable]
     public class FloatParameter : VolumeParameter<float>
     {
-        public FloatParameter(float value, bool overrideState = false) : base(value, overrideState)
+        public FloatParameter(float value) : base(value)
         {
         }
     }
 
-    // Value kept within min..max, on construction, on set and on read.
+    // Value kept within min..max, on construction and on set.
     [Serializable]
     public class ClampedFloatParameter : FloatParameter
     {
         public float min;
         public float max;
 
-        public ClampedFloatParameter(float value, float min, float max, bool overrideState = false)
-            : base(value, overrideState)
+        public ClampedFloatParameter(float value, float min, float max) : base(value)
         {
             this.min = min;
             this.max = max;
@@ -91,8 +83,8 @@ namespace UnityEngine.Rendering
 
         public override float value
         {
-            get => Math.Max(min, Math.Min(max, m_Value));
-            set => m_Value = Math.Max(min, Math.Min(max, value));
+            get { return m_Value; }
+            set { m_Value = Math.Max(min, Math.Min(max, value)); }
         }
     }
 
@@ -102,8 +94,7 @@ namespace UnityEngine.Rendering
         public int min;
         public int max;
 
-        public ClampedIntParameter(int value, int min, int max, bool overrideState = false)
-            : base(value, overrideState)
+        public ClampedIntParameter(int value, int min, int max) : base(value)
         {
             this.min = min;
             this.max = max;
@@ -112,48 +103,44 @@ namespace UnityEngine.Rendering
 
         public override int value
         {
-            get => Math.Max(min, Math.Min(max, m_Value));
-            set => m_Value = Math.Max(min, Math.Min(max, value));
+            get { return m_Value; }
+            set { m_Value = Math.Max(min, Math.Min(max, value)); }
         }
     }
 
-    // The set of volume components in effect; the caller adds them (no volume blending here).
+    public class VolumeProfile : ScriptableObject
+    {
+        public List<VolumeComponent> components = new List<VolumeComponent>();
+
+        public T Add<T>() where T : VolumeComponent
+        {
+            var component = CreateInstance<T>();
+            components.Add(component);
+            return component;
+        }
+    }
+
+    // Every volume is global: once enabled, its profile's components are the stack (no blending).
+    public class Volume : MonoBehaviour
+    {
+        public VolumeProfile profile;
+
+        void OnEnable()
+        {
+            VolumeManager.instance.stack.components = profile.components;
+        }
+    }
+
+    // The components in effect; they stay after their volume goes, as Unity's stack does.
     public class VolumeStack
     {
-        private readonly List<VolumeComponent> list = new List<VolumeComponent>();
-
-        // Every component, in order of adding.
-        public IReadOnlyList<VolumeComponent> components => list;
-
-        public void Add(VolumeComponent component)
-        {
-            if (component != null && !list.Contains(component))
-            {
-                list.Add(component);
-            }
-        }
-
-        // Returns the component of exactly type T, creating and adding it when missing.
-        public T AddComponent<T>() where T : VolumeComponent
-        {
-            var found = list.FirstOrDefault(c => c.GetType() == typeof(T)) as T;
-            if (found == null)
-            {
-                found = ScriptableObject.CreateInstance<T>();
-                list.Add(found);
-            }
-            return found;
-        }
-
-        // Exact type first, else the first component deriving from T; null when none.
-        public T GetComponent<T>() where T : VolumeComponent =>
-            (list.FirstOrDefault(c => c.GetType() == typeof(T)) ?? list.FirstOrDefault(c => c is T)) as T;
+        public IReadOnlyList<VolumeComponent> components { get; internal set; } = new List<VolumeComponent>();
     }
 
     public class VolumeManager
     {
         public static VolumeManager instance { get; } = new VolumeManager();
 
-        public VolumeStack stack { get; set; } = new VolumeStack();
+        public VolumeStack stack { get; } = new VolumeStack();
     }
 }

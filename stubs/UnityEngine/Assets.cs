@@ -248,6 +248,13 @@ internal static class AssetFiles
             list.CopyTo(arr, 0);
             return arr;
         }
+        if (e.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(t))
+        {
+            // A sub-asset, kept in its asset's file.
+            ScriptableObject sub = ScriptableObject.CreateInstance(FindType(e.GetProperty("type").GetString(), t));
+            SetFields(sub, e, root);
+            return sub;
+        }
         if (typeof(Object).IsAssignableFrom(t))
         {
             return Reference(e.GetString(), t, root);

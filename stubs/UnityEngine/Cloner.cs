@@ -18,11 +18,7 @@ internal static class Cloner
         {
             throw new ArgumentException("The Object you want to instantiate is null.");
         }
-        GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-        if (source is null)
-        {
-            return CloneAsset(original);
-        }
+        GameObject source = original as GameObject ?? ((Component)original).gameObject;
         var map = new Dictionary<Object, Object>();
         GameObject copy = CopyTree(source, map);
         copy.name = source.name + "(Clone)";
@@ -72,26 +68,6 @@ internal static class Cloner
             go.transform.children.Add(t);
         }
         return go;
-    }
-
-    static Object CloneAsset(Object original)
-    {
-        Object copy;
-        if (original is Material m)
-        {
-            copy = new Material(m);
-        }
-        else if (original is ScriptableObject)
-        {
-            copy = ScriptableObject.CreateInstance(original.GetType());
-            CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
-        }
-        else
-        {
-            copy = original.ShallowCopy();
-        }
-        copy.name = original.name + "(Clone)";
-        return copy;
     }
 
     // Unity-serialized fields: public or [SerializeField], not readonly, not [NonSerialized], no delegates;

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.AddressableAssets;
+using UnityEngine.Rendering.Universal;
 
 namespace UnityEngine;
 
@@ -39,6 +40,7 @@ public static class EngineLoop
         Engine.StepCoroutines();
         Engine.Broadcast("LateUpdate");
         Engine.DestroyMarked();
+        UniversalRenderPipeline.RenderMainCamera();
         Input.EndFrame();
         Time.frameCount++;
     }
@@ -53,7 +55,8 @@ public static class EngineLoop
 
     public static void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / FrameTime - 1e-4));
 
-    // Destroys every object, kept ones included (OnDestroy runs), and restarts the clock.
+    // Destroys every object, kept ones included (OnDestroy runs), restarts the clock and disposes
+    // the render pipeline.
     public static void Shutdown()
     {
         foreach (GameObject go in Engine.Objects.ToArray())
@@ -70,6 +73,7 @@ public static class EngineLoop
         Time.frameCount = 0;
         IsRunning = false;
         Application.isPlaying = false;
+        UniversalRenderPipeline.Dispose();
     }
 }
 

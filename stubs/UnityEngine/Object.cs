@@ -27,8 +27,6 @@ public class Object
     public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
     public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
-    internal Object ShallowCopy() => (Object)MemberwiseClone();
-
     public static void Destroy(Object obj) => Engine.MarkDestroy(obj, 0f);
     public static void Destroy(Object obj, float t) => Engine.MarkDestroy(obj, t);
     public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);

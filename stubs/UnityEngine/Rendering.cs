@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Camera, Material, Shader, textures, sprites, meshes and renderers (no drawing).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine;
 
@@ -41,13 +42,20 @@ public class Shader : Object
         return id;
     }
 
+    internal static string NameOfID(int id) => Ids.First(p => p.Value == id).Key;
+
     public static Shader Find(string name) => new Shader { name = name };
+}
+
+public enum MaterialPropertyType
+{
+    Float
 }
 
 public class Material : Object
 {
     Dictionary<int, float> floats = new Dictionary<int, float>();
-    HashSet<string> keywords = new HashSet<string>();
+    List<string> keywords = new List<string>();
 
     public Material(Shader shader)
     {
@@ -55,23 +63,26 @@ public class Material : Object
         name = shader?.name ?? "";
     }
 
-    public Material(Material source)
-    {
-        shader = source.shader;
-        name = source.name;
-        floats = new Dictionary<int, float>(source.floats);
-        keywords = new HashSet<string>(source.keywords);
-    }
-
     public Shader shader { get; set; }
 
-    public void SetFloat(string property, float value) => floats[Shader.PropertyToID(property)] = value;
+    // The keywords enabled, in order of enabling.
+    public string[] shaderKeywords => keywords.ToArray();
+
     public void SetFloat(int id, float value) => floats[id] = value;
-    public float GetFloat(string property) => GetFloat(Shader.PropertyToID(property));
-    public float GetFloat(int id) => floats.TryGetValue(id, out float v) ? v : 0f;
-    public void EnableKeyword(string keyword) => keywords.Add(keyword);
+    public float GetFloat(string property) => floats.TryGetValue(Shader.PropertyToID(property), out float v) ? v : 0f;
+
+    // The properties set on this material, in order of setting (no shader source to list them from).
+    public string[] GetPropertyNames(MaterialPropertyType type) => floats.Keys.Select(Shader.NameOfID).ToArray();
+
+    public void EnableKeyword(string keyword)
+    {
+        if (!keywords.Contains(keyword))
+        {
+            keywords.Add(keyword);
+        }
+    }
+
     public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-    public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 }
 
 public class Texture2D : Object

@@ -16,7 +16,7 @@ namespace GameLogic
         public bool freeze = false;
         
         /// <summary>
-        /// This is valid only after tipText is assigned in Update or Interact.
+        /// Set in Update each frame: the attack tip while the real knife is held, else the empty text.
         /// </summary>
         public override string TipText => tipText.value;
         
@@ -90,6 +90,10 @@ namespace GameLogic
             if (interactProxy.PickedGo && interactProxy.PickedGo.name == "real_knife")
             {
                 tipText = Global.MultiLanguageManager.GetItem(109);
+            }
+            else
+            {
+                tipText = Global.MultiLanguageManager.GetItem(1);
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.IO;
 using System.Text;
 using System.Diagnostics;
 using System.Reflection;
@@ -15,6 +16,11 @@ namespace GARMEREL.Frame.Common.Debugger {
         /// 日志目录
         /// </summary>
         const string LOG_PATH = "Assets/../Logs/EditorLog/";
+
+        /// <summary>
+        /// 日志文件锁
+        /// </summary>
+        static readonly object logLock = new object();
 
         /// <summary>
         /// 本地调试处理
@@ -41,6 +47,12 @@ namespace GARMEREL.Frame.Common.Debugger {
 
         ///msg:错误的信息。　　 type:错误信息类型。　　stackTrace:当前堆路径
         static void LogCallback(string condition, string stackTrace, LogType type) {
+            // One file a day; the lock keeps lines from other threads whole.
+            lock (logLock) {
+                Directory.CreateDirectory(LOG_PATH);
+                File.AppendAllText(LOG_PATH + DateTime.Now.ToString("yyyy-MM-dd") + ".log",
+                    "[" + GetTime() + "] [" + type + "] " + condition + Environment.NewLine + stackTrace + Environment.NewLine);
+            }
         }
 
 

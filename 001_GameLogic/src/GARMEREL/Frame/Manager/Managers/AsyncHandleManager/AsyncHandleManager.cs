@@ -63,7 +63,8 @@ namespace GARMEREL.Frame.Manager.Managers.AsyncHandleManager
 
         private void UpdateQueues(float deltaTime)
         {
-            foreach (var queue in queues.Values)
+            // A copy: a handle may add the first queue of another kind.
+            foreach (var queue in new List<Queue<AsyncHandleBase>>(queues.Values))
             {
                 while (queue.Count > 0)
                 {

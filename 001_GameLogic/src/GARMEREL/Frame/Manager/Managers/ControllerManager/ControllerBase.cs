@@ -37,11 +37,9 @@ namespace GARMEREL.Frame.Manager.Managers.ControllerManager
         {
         }
 
-        /// <summary>
-        /// Does not call OnFixedUpdate, so overrides of that method are never run.
-        /// </summary>
         public void FixedUpdate()
         {
+            OnFixedUpdate();
         }
 
         public virtual void OnFixedUpdate()

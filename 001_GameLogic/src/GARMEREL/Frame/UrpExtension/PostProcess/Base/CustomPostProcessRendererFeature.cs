@@ -28,6 +28,20 @@ namespace UrpExtension.PostProcess.Base
                 renderer.EnqueuePass(pass);
             }
         }
+
+        /// <summary>
+        /// Disposes the volume stack's custom post processes, so each frees what its Setup made.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            foreach (var component in VolumeManager.instance.stack.components)
+            {
+                if (component is CustomPostProcessBase process)
+                {
+                    process.Dispose();
+                }
+            }
+        }
     }
 
     /// <summary>
