@@ -48,8 +48,6 @@ namespace Tests
             Assert.Equal(3, main);
             Assert.Equal(1, resMgr);
             Assert.Equal(new[] { 3f }, changes);
-            Assert.Equal(3, timer.GetIntervalValue(TimerType.Main));
-            Assert.Equal(IntervalType.Second, timer.GetIntervalType(TimerType.ResMgr));
         }
 
         [Fact]

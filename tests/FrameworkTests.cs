@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using GARMEREL.Frame.Common.RMTimer;
 using GARMEREL.Frame.Config;
 using GARMEREL.Frame.Manager.Managers;
@@ -54,12 +55,11 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData(2)]
-        public void ABadLanguageIndexIsRefused(int index)
+        [Fact]
+        public void ABadLanguageIndexIsRefused()
         {
             var (before, text) = (Languages.LanguageIndex, Languages.GetValue(11));
-            Assert.Single(Logs.Errors(() => Languages.ChangeLanguage(index)));
+            Assert.Single(Logs.Errors(() => Languages.ChangeLanguage(2)));
             Assert.Equal((before, text), (Languages.LanguageIndex, Languages.GetValue(11)));
         }
 
@@ -159,33 +159,22 @@ namespace Tests
 
         private static GameObject Top(GameObject layer) => layer.transform.GetChild(layer.transform.childCount - 1).gameObject;
 
-        [Theory]
-        [InlineData(PageConst.START_PAGE, "normal")]
-        [InlineData(PageConst.MOBILE_PAGE, "fixed")]
-        [InlineData(PageConst.BOOK_PAGE, "popup")]
-        public void PagesOpenAndCloseOnTheirLayer(PageConst page, string layerName)
+        [Fact]
+        public void PagesOpenAndCloseOnTheirLayerAndClosedIdsAreReused()
         {
             var locked = Global.GameInfo.isLockPlayer;
-            var layer = GameObject.Find("Canvas").transform.Find(layerName).gameObject;
-            var count = layer.transform.childCount;
-            var id = Open(page);
-            Assert.Equal((page.ToString().ToLower() + "(Clone)", true), (Top(layer).name, Top(layer).activeSelf));
-            Close(id);
+            var uiRoot = Global.PageManager.UIRoot;
+            var pages = new[] { (PageConst.START_PAGE, uiRoot.normalLayer), (PageConst.MOBILE_PAGE, uiRoot.fixedLayer), (PageConst.BOOK_PAGE, uiRoot.popupLayer) };
+            var counts = pages.Select(p => p.Item2.transform.childCount).ToArray();
+            var ids = pages.Select(p => Open(p.Item1)).ToArray();
+            Assert.All(pages, p => Assert.Equal((p.Item1.ToString().ToLower() + "(Clone)", true), (Top(p.Item2).name, Top(p.Item2).activeSelf)));
+            Array.ForEach(ids.Reverse().ToArray(), Close);
+            Assert.All(ids, id => Assert.Null(Global.PageManager.GetPage(id)));
+            Assert.Equal(counts, pages.Select(p => p.Item2.transform.childCount));
+            var again = Open(PageConst.BOOK_PAGE);
+            Close(again);
             Global.GameInfo.isLockPlayer = locked;
-            Assert.Null(Global.PageManager.GetPage(id));
-            Assert.Equal(count, layer.transform.childCount);
-        }
-
-        [Fact]
-        public void ClosedPageIdsAreReused()
-        {
-            var ids = new List<int>();
-            for (int i = 0; i < 6; i++)
-            {
-                ids.Add(Open(PageConst.BOOK_PAGE));
-                Close(ids[i]);
-            }
-            Assert.True(ids.Distinct().Count() < ids.Count);
+            Assert.Contains(again, ids);
         }
 
         [Fact]
@@ -245,16 +234,6 @@ namespace Tests
     {
         private static ResourceManager Res => Global.ResourceManager;
 
-        // A changed interval ticks at once, and a long one not again.
-        private static void Ticks(int n)
-        {
-            for (int i = 0; i < n; i++)
-            {
-                Global.timer.ChangeInterval(TimerType.ResMgr, 1000);
-                EngineLoop.Frame();
-            }
-        }
-
         [Fact]
         public void SyncAndAsyncLoadsGiveTheAsset()
         {
@@ -293,32 +272,36 @@ namespace Tests
             Res.UnLoadAssets(pack);
         }
 
+        /// <summary>
+        /// Runs frames for that long in real time: the timer's second channels count real time.
+        /// </summary>
+        private static void RealSeconds(double seconds)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < end)
+            {
+                EngineLoop.Frame();
+                Thread.Sleep(20);
+            }
+        }
+
         [Fact]
         public void UnloadedAssetsAreRecycledAfterTheDelayUnlessReferenced()
         {
-            const string PATH = "Pages/book_page.prefab";
-            var delay = (int)InitConfig.Config.delayTimeOfUnloadResource;
-            try
-            {
-                Res.LoadAsset<GameObject>(PATH);
-                Res.LoadAsset<GameObject>(PATH);
-                Res.UnloadAsset(PATH);
-                Ticks(delay + 1);
-                Assert.NotNull(Res.GetAsset(PATH));
-                Res.UnloadAsset(PATH);
-                Res.LoadAsset<GameObject>(PATH);
-                Ticks(delay + 1);
-                Assert.NotNull(Res.GetAsset(PATH));
-                Res.UnloadAsset(PATH);
-                Ticks(delay - 1);
-                Assert.NotNull(Res.GetAsset(PATH));
-                Ticks(1);
-                Assert.Null(Res.GetAsset(PATH));
-            }
-            finally
-            {
-                Global.timer.ChangeInterval(TimerType.ResMgr, 1);
-            }
+            const string PATH = "Pages/book_page.prefab", KEPT = "Pages/password_page.prefab";
+            var delay = InitConfig.Config.delayTimeOfUnloadResource;
+            EngineLoop.Frame();
+            Res.LoadAsset<GameObject>(PATH);
+            Res.UnloadAsset(PATH);
+            Res.LoadAsset<GameObject>(KEPT);
+            Res.UnloadAsset(KEPT);
+            Res.LoadAsset<GameObject>(KEPT);
+            RealSeconds(delay - 1.5);
+            Assert.NotNull(Res.GetAsset(PATH));
+            RealSeconds(3);
+            Assert.Null(Res.GetAsset(PATH));
+            Assert.NotNull(Res.GetAsset(KEPT));
+            Res.UnloadAsset(KEPT);
         }
 
         [Fact]

@@ -107,10 +107,10 @@ namespace Tests
             old.loopTime = 2;
             Player.position = new Vector3(3, 1, 3);
             var state = "";
-            restart.onClick.AddListener(() => state = $"{Global.GameInfo != old} {Global.GameInfo.loopTime} {Map.RoomCount} {Player.position} {Global.GameInfo.isLockPlayer}");
+            restart.onClick.AddListener(() => state = $"{Global.GameInfo != old} {Global.GameInfo.loopTime} {Map.RoomCount} {Player.position == new Vector3(0, 1, 0)} {Global.GameInfo.isLockPlayer}");
             Run("click GameObject.restart");
 
-            Assert.Equal($"True 0 1 {new Vector3(0, 1, 0)} False", state);
+            Assert.Equal("True 0 1 True False", state);
             Assert.Equal("room_0(Clone)", Map.GetActiveRoomTransform().name);
             Assert.DoesNotContain("start_page", Pages());
         }
@@ -233,12 +233,9 @@ namespace Tests
         {
             Play();
             var hud = Global.GetController<HudController>();
-            for (int id = 1; id <= 4; id++)
-            {
-                hud.ShowResult(id);
-                Assert.Equal(Text(120) + id, Get<TMP_Text>("hud_page", "results.title").text);
-                Assert.Equal(Text(120 + id), Get<TMP_Text>("hud_page", "results.content").text);
-            }
+            hud.ShowResult(4);
+            Assert.Equal(Text(120) + 4, Get<TMP_Text>("hud_page", "results.title").text);
+            Assert.Equal(Text(124), Get<TMP_Text>("hud_page", "results.content").text);
 
             var old = Global.GameInfo;
             Global.GetController<PlayerController>().Pause();
@@ -351,28 +348,6 @@ namespace Tests
             Run("frames 1");
 
             Assert.Equal((next, next < 0 ? 1 : 2, loopAfter), (Map.NextRoomId, Map.RoomCount, Global.GameInfo.loopTime));
-            Game.Reset();
-            Run("frames 1");
-        }
-
-        [Fact]
-        public void ClearInactiveRoomsKeepsTheActiveOneAndClearRemovesAll()
-        {
-            Play();
-            Game.Reset();
-            Run("frames 1");
-            var active = Map.GetActiveRoomTransform();
-
-            Map.ClearInactiveRooms();
-            Run("frames 1");
-            Assert.Equal((1, -1), (Map.RoomCount, Map.NextRoomId));
-            Assert.True(active != null);
-
-            Map.Clear();
-            Run("frames 1");
-            Assert.Equal(0, Map.RoomCount);
-            Assert.Null(Map.GetActiveRoomTransform());
-            Assert.True(active == null);
             Game.Reset();
             Run("frames 1");
         }

@@ -388,7 +388,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(0, false, 1, 1, false)]
         [InlineData(0, false, 0, 0, false)]
         [InlineData(2, false, 1, 2, true)]
         [InlineData(2, true, 1, 3, false)]

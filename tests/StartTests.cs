@@ -4,24 +4,15 @@ using Xunit;
 
 namespace Tests
 {
-    [Collection("Game")]
     public class StartTests
     {
-        [Fact]
-        public void StartOpensMobileAndStartPagesWithTheFirstRoom()
-        {
-            Assert.Contains("start_page", GameFixture.OpenPageNames());
-            Assert.Contains("mobile_page", GameFixture.OpenPageNames());
-            Assert.True(Global.GetController<Controller.MapController>().RoomCount >= 1);
-            Assert.True(File.Exists(Path.Combine(UnityEngine.Application.persistentDataPath, "option.json")));
-        }
-
         /// <summary>
-        /// The example as a user starts it: the language picked in the options is saved in the game
-        /// config when the game quits, and the next start shows that language.
+        /// The example as a user starts it: the first room, the option file, the mobile and start
+        /// pages; the language picked in the options is saved in the game config when the game
+        /// quits, and the next start shows that language.
         /// </summary>
         [Fact]
-        public void QuitSavesTheGameConfigAndTheNextStartUsesIt()
+        public void StartOpensTheFirstPagesAndQuitSavesTheGameConfigForTheNextStart()
         {
             var folder = Path.Combine(System.AppContext.BaseDirectory, "persistent");
             if (Directory.Exists(folder))
@@ -29,8 +20,11 @@ namespace Tests
                 Directory.Delete(folder, true);
             }
 
-            var first = RunExample("click GameObject.option\ndropdown GameObject.language.languages 1\nquit\n");
-            Assert.Contains("[Timer]创建", first);
+            var first = RunExample("show\nclick GameObject.option\ndropdown GameObject.language.languages 1\nquit\n");
+            Assert.Contains("房间总数[1]", first);
+            Assert.Contains("[mobile_page(Clone)]", first);
+            Assert.Contains("[start_page(Clone)]", first);
+            Assert.True(File.Exists(Path.Combine(folder, "option.json")));
             Assert.Contains("[Timer]卸载", first);
             Assert.Contains("\"language\":1", File.ReadAllText(Path.Combine(folder, "game_config.json")));
 

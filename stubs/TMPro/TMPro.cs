@@ -23,10 +23,6 @@ namespace TMPro
         {
             public string text;
 
-            public OptionData()
-            {
-            }
-
             public OptionData(string text)
             {
                 this.text = text;
@@ -39,9 +35,6 @@ namespace TMPro
         }
 
         public List<OptionData> options = new List<OptionData>();
-
-        // Shows the selected option's text when set.
-        public TMP_Text captionText;
 
         [SerializeField] private int m_Value;
 
@@ -60,16 +53,7 @@ namespace TMPro
                     return;
                 }
                 m_Value = index;
-                RefreshShownValue();
                 onValueChanged.Invoke(m_Value);
-            }
-        }
-
-        public void RefreshShownValue()
-        {
-            if (captionText != null && m_Value >= 0 && m_Value < options.Count)
-            {
-                captionText.text = options[m_Value].text;
             }
         }
     }

@@ -1,74 +1,67 @@
 // Stand-in for Unity's ResourceManagement async operation handle: result and Completed callbacks.
 using System;
-using System.Collections;
 
-namespace UnityEngine.ResourceManagement.AsyncOperations;
-
-internal class AsyncOperation<T>
+namespace UnityEngine.ResourceManagement.AsyncOperations
 {
-    readonly Func<object> load;
-    internal bool done;
-    internal T result;
-    internal Action<AsyncOperationHandle<T>> completed;
-
-    internal AsyncOperation(Func<object> load)
+    internal class AsyncOperation<T>
     {
-        this.load = load;
-    }
+        readonly Func<object> load;
+        internal bool done;
+        internal T result;
+        internal Action<AsyncOperationHandle<T>> completed;
 
-    internal void Complete()
-    {
-        if (done)
+        internal AsyncOperation(Func<object> load)
         {
-            return;
+            this.load = load;
         }
-        done = true;
-        object o = load();
-        result = o is T t ? t : default;
-        Action<AsyncOperationHandle<T>> callbacks = completed;
-        completed = null;
-        callbacks?.Invoke(new AsyncOperationHandle<T>(this));
-    }
-}
 
-// Yielding the handle in a coroutine waits until it completes.
-public struct AsyncOperationHandle<T> : IEnumerator
-{
-    readonly AsyncOperation<T> op;
-
-    internal AsyncOperationHandle(AsyncOperation<T> op)
-    {
-        this.op = op;
-    }
-
-    public T Result => op.result;
-
-    // Added after completion, the callback runs at once.
-    public event Action<AsyncOperationHandle<T>> Completed
-    {
-        add
+        internal void Complete()
         {
-            if (op.done)
+            if (done)
             {
-                value?.Invoke(this);
+                return;
             }
-            else
-            {
-                op.completed += value;
-            }
+            done = true;
+            object o = load();
+            result = o is T t ? t : default;
+            Action<AsyncOperationHandle<T>> callbacks = completed;
+            completed = null;
+            callbacks?.Invoke(new AsyncOperationHandle<T>(this));
         }
-        remove => op.completed -= value;
     }
 
-    public T WaitForCompletion()
+    public struct AsyncOperationHandle<T>
     {
-        op.Complete();
-        return op.result;
-    }
+        readonly AsyncOperation<T> op;
 
-    object IEnumerator.Current => null;
-    bool IEnumerator.MoveNext() => !op.done;
-    void IEnumerator.Reset()
-    {
+        internal AsyncOperationHandle(AsyncOperation<T> op)
+        {
+            this.op = op;
+        }
+
+        public T Result => op.result;
+
+        // Added after completion, the callback runs at once.
+        public event Action<AsyncOperationHandle<T>> Completed
+        {
+            add
+            {
+                if (op.done)
+                {
+                    value?.Invoke(this);
+                }
+                else
+                {
+                    op.completed += value;
+                }
+            }
+            remove => op.completed -= value;
+        }
+
+        public T WaitForCompletion()
+        {
+            op.Complete();
+            return op.result;
+        }
     }
 }

@@ -7,19 +7,8 @@ namespace UnityEngine.EventSystems
     {
         private static readonly List<EventSystem> systems = new List<EventSystem>();
 
-        // The first enabled event system; setting one moves it to the front.
-        public static EventSystem current
-        {
-            get => systems.Count > 0 ? systems[0] : null;
-            set
-            {
-                systems.Remove(value);
-                if (value != null)
-                {
-                    systems.Insert(0, value);
-                }
-            }
-        }
+        // The first enabled event system.
+        public static EventSystem current => systems.Count > 0 ? systems[0] : null;
 
         private void OnEnable()
         {
@@ -34,17 +23,10 @@ namespace UnityEngine.EventSystems
         private void OnDestroy() => systems.Remove(this);
     }
 
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        protected readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
         }
     }
 
@@ -55,8 +37,6 @@ namespace UnityEngine.EventSystems
         }
 
         public Vector2 position { get; set; }
-
-        public Vector2 delta { get; set; }
     }
 
     public interface IEventSystemHandler
@@ -76,10 +56,5 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler
     {
         void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Rendering command recording: RenderTargetIdentifier, CommandBuffer(Pool), ScriptableRenderContext, CoreUtils.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.Rendering
 {
@@ -10,56 +9,47 @@ namespace UnityEngine.Rendering
         CameraTarget = 2,
     }
 
-    // Names a render target: a built-in target or a shader property id (value equality).
-    public readonly record struct RenderTargetIdentifier(BuiltinRenderTextureType type, int nameID)
+    // Names a render target: a built-in target or a shader property id.
+    public struct RenderTargetIdentifier
     {
-        public RenderTargetIdentifier(BuiltinRenderTextureType type) : this(type, -1)
+        public BuiltinRenderTextureType type;
+        public int nameID;
+
+        public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type)
         {
+            return new RenderTargetIdentifier { type = type, nameID = -1 };
         }
 
-        public RenderTargetIdentifier(int nameID) : this(BuiltinRenderTextureType.None, nameID)
+        public static implicit operator RenderTargetIdentifier(int nameID)
         {
+            return new RenderTargetIdentifier { type = BuiltinRenderTextureType.None, nameID = nameID };
         }
-
-        public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) => new RenderTargetIdentifier(type);
-
-        public static implicit operator RenderTargetIdentifier(int nameID) => new RenderTargetIdentifier(nameID);
-
-        public static implicit operator RenderTargetIdentifier(string name) => new RenderTargetIdentifier(Shader.PropertyToID(name));
     }
 
-    // Records the commands asked of it; nothing is drawn.
+    // Records the blits asked of it; nothing is drawn.
     public class CommandBuffer
     {
-        public readonly record struct BlitCommand(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material material, int pass);
-
-        public string name { get; set; } = "";
+        public struct BlitCommand
+        {
+            public RenderTargetIdentifier source;
+            public RenderTargetIdentifier dest;
+            public Material material;
+        }
 
         public readonly List<BlitCommand> blits = new List<BlitCommand>();
 
-        // Ids of temporary targets got and not yet released.
-        public readonly HashSet<int> temporaryRTs = new HashSet<int>();
-
-        public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat = null, int pass = -1) =>
-            blits.Add(new BlitCommand(source, dest, mat, pass));
-
-        public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer = 0) => temporaryRTs.Add(nameID);
-
-        // Releasing an id that was never got does nothing.
-        public void ReleaseTemporaryRT(int nameID) => temporaryRTs.Remove(nameID);
-
-        public void Clear()
+        public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest, Material mat = null)
         {
-            blits.Clear();
-            temporaryRTs.Clear();
+            blits.Add(new BlitCommand { source = source, dest = dest, material = mat });
         }
 
-        public CommandBuffer Copy()
+        // Temporary targets: nothing to allocate without a renderer.
+        public void GetTemporaryRT(int nameID, int width, int height)
         {
-            var copy = new CommandBuffer { name = name };
-            copy.blits.AddRange(blits);
-            copy.temporaryRTs.UnionWith(temporaryRTs);
-            return copy;
+        }
+
+        public void ReleaseTemporaryRT(int nameID)
+        {
         }
     }
 
@@ -67,46 +57,35 @@ namespace UnityEngine.Rendering
     {
         private static readonly Stack<CommandBuffer> pool = new Stack<CommandBuffer>();
 
-        public static CommandBuffer Get() => Get("");
-
         public static CommandBuffer Get(string name)
         {
-            var cmd = pool.Count > 0 ? pool.Pop() : new CommandBuffer();
-            cmd.name = name;
-            return cmd;
+            return pool.Count > 0 ? pool.Pop() : new CommandBuffer();
         }
 
         // Clears the buffer and keeps it for a later Get.
         public static void Release(CommandBuffer buffer)
         {
-            buffer.Clear();
+            buffer.blits.Clear();
             pool.Push(buffer);
         }
     }
 
-    // Records a copy of each executed command buffer (in order), as the real context copies the commands.
+    // Records every blit of the command buffers it executes, in order.
     public class ScriptableRenderContext
     {
-        public readonly List<CommandBuffer> executedCommandBuffers = new List<CommandBuffer>();
+        public readonly List<CommandBuffer.BlitCommand> blits = new List<CommandBuffer.BlitCommand>();
 
-        public void ExecuteCommandBuffer(CommandBuffer commandBuffer) => executedCommandBuffers.Add(commandBuffer.Copy());
-
-        // Every blit executed through this context.
-        public IEnumerable<CommandBuffer.BlitCommand> blits => executedCommandBuffers.SelectMany(c => c.blits);
+        public void ExecuteCommandBuffer(CommandBuffer commandBuffer)
+        {
+            blits.AddRange(commandBuffer.blits);
+        }
     }
 
     public static class CoreUtils
     {
-        // Null (and an error log) when the shader is not found.
         public static Material CreateEngineMaterial(string shaderPath)
         {
-            var shader = Shader.Find(shaderPath);
-            if (shader == null)
-            {
-                Debug.LogError("Cannot create required material because shader " + shaderPath + " could not be found");
-                return null;
-            }
-            return new Material(shader);
+            return new Material(Shader.Find(shaderPath));
         }
 
         public static void SetKeyword(Material material, string keyword, bool state)

@@ -2,42 +2,42 @@
 using System;
 using System.Collections.Generic;
 
-namespace UnityEngine.SceneManagement;
-
-public struct Scene
+namespace UnityEngine.SceneManagement
 {
-    public string name { get; internal set; }
-}
-
-public enum LoadSceneMode
-{
-    Single,
-    Additive
-}
-
-public static class SceneManager
-{
-    static readonly Dictionary<string, Action> Builds = new Dictionary<string, Action>();
-
-    public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-    // Stand-in extra: the action that builds the named scene.
-    public static void RegisterScene(string name, Action build) => Builds[name] = build;
-
-    // Destroys roots not kept by DontDestroyOnLoad, builds the scene, raises sceneLoaded.
-    public static void LoadScene(string sceneName)
+    public struct Scene
     {
-        foreach (GameObject go in Engine.Objects.ToArray())
+    }
+
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public static class SceneManager
+    {
+        static readonly Dictionary<string, Action> Builds = new Dictionary<string, Action>();
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        // Stand-in extra: the action that builds the named scene.
+        public static void RegisterScene(string name, Action build) => Builds[name] = build;
+
+        // Destroys roots not kept by DontDestroyOnLoad, builds the scene, raises sceneLoaded.
+        public static void LoadScene(string sceneName)
         {
-            if (!go.isDestroyed && go.transform.parent is null && !go.keepOnLoad)
+            foreach (GameObject go in Engine.Objects.ToArray())
             {
-                Engine.DestroyNow(go);
+                if (!go.isDestroyed && go.transform.parent is null && !go.keepOnLoad)
+                {
+                    Engine.DestroyNow(go);
+                }
             }
+            if (Builds.TryGetValue(sceneName, out Action build))
+            {
+                build?.Invoke();
+            }
+            sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
         }
-        if (Builds.TryGetValue(sceneName, out Action build))
-        {
-            build?.Invoke();
-        }
-        sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
     }
 }

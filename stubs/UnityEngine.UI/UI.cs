@@ -11,13 +11,9 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        public bool interactable = true;
-
-        // True while the control can take input: interactable, enabled and active in hierarchy.
-        public bool IsInteractable() => interactable && enabled && gameObject.activeInHierarchy;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -26,13 +22,9 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        // A click reaches the listeners only while the button can take input.
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (IsInteractable())
-            {
-                onClick.Invoke();
-            }
+            onClick.Invoke();
         }
     }
 
@@ -43,44 +35,27 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
 
-        public SliderEvent onValueChanged = new SliderEvent();
-
         public float minValue
         {
             get => m_MinValue;
-            set { m_MinValue = value; Set(m_Value); }
+            set { m_MinValue = value; m_Value = Clamp(m_Value); }
         }
 
         public float maxValue
         {
             get => m_MaxValue;
-            set { m_MaxValue = value; Set(m_Value); }
+            set { m_MaxValue = value; m_Value = Clamp(m_Value); }
         }
 
-        // Clamped to minValue..maxValue; a change raises onValueChanged with the new value.
+        // Clamped to minValue..maxValue.
         public float value
         {
             get => Clamp(m_Value);
-            set => Set(value);
-        }
-
-        private void Set(float input)
-        {
-            float old = m_Value;
-            m_Value = Clamp(input);
-            if (m_Value != old)
-            {
-                onValueChanged.Invoke(m_Value);
-            }
+            set => m_Value = Clamp(value);
         }
 
         private float Clamp(float v) => Math.Max(m_MinValue, Math.Min(m_MaxValue, v));

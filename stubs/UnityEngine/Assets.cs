@@ -7,302 +7,297 @@ using System.IO;
 using System.Reflection;
 using System.Text.Json;
 
-namespace UnityEngine;
-
-public static class Resources
+namespace UnityEngine
 {
-    public static Object Load(string path) => Load(path, typeof(Object));
-    public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-    // path: relative to Application.dataPath, no extension.
-    public static Object Load(string path, Type systemTypeInstance)
+    public static class Resources
     {
-        string full = Path.Combine(Application.dataPath, path);
-        string dir = Path.GetDirectoryName(full);
-        string stem = Path.GetFileName(full);
-        if (!Directory.Exists(dir))
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        // path: relative to Application.dataPath, no extension.
+        public static Object Load(string path, Type systemTypeInstance)
         {
-            return null;
-        }
-        string[] files = Directory.GetFiles(dir, stem + ".*");
-        Array.Sort(files, StringComparer.Ordinal);
-        foreach (string file in files)
-        {
-            if (Path.GetFileNameWithoutExtension(file) == stem)
+            string full = Path.Combine(Application.dataPath, path);
+            string dir = Path.GetDirectoryName(full);
+            string stem = Path.GetFileName(full);
+            if (!Directory.Exists(dir))
             {
-                Object o = AssetFiles.Load(file, systemTypeInstance);
-                if (o != null)
+                return null;
+            }
+            string[] files = Directory.GetFiles(dir, stem + ".*");
+            Array.Sort(files, StringComparer.Ordinal);
+            foreach (string file in files)
+            {
+                if (Path.GetFileNameWithoutExtension(file) == stem)
                 {
-                    return o;
+                    Object o = AssetFiles.Load(file, systemTypeInstance);
+                    if (o != null)
+                    {
+                        return o;
+                    }
                 }
             }
-        }
-        return null;
-    }
-
-    // Loaded assets stay cached: nothing to free without a renderer.
-    public static void UnloadUnusedAssets()
-    {
-    }
-}
-
-internal static class AssetFiles
-{
-    static readonly Dictionary<(string, Type), Object> Cache = new Dictionary<(string, Type), Object>();
-    static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
-
-    // Loads a file by extension; the same object comes back for the same file and kind.
-    internal static Object Load(string file, Type wanted)
-    {
-        wanted ??= typeof(Object);
-        if (!File.Exists(file))
-        {
             return null;
         }
-        string ext = Path.GetExtension(file).ToLowerInvariant();
-        Type kind = ext switch
+
+        // Loaded assets stay cached: nothing to free without a renderer.
+        public static void UnloadUnusedAssets()
         {
-            ".prefab" => typeof(GameObject),
-            ".asset" => typeof(ScriptableObject),
-            ".json" or ".txt" or ".bytes" => typeof(TextAsset),
-            ".png" or ".jpg" => wanted == typeof(Sprite) ? typeof(Sprite) : typeof(Texture2D),
-            ".wav" or ".ogg" or ".mp3" => typeof(AudioClip),
-            ".mat" => typeof(Material),
-            _ => null
-        };
-        if (kind == null)
-        {
-            return null;
         }
-        string key = Path.GetFullPath(file);
-        if (!Cache.TryGetValue((key, kind), out Object asset))
+    }
+
+    internal static class AssetFiles
+    {
+        static readonly Dictionary<(string, Type), Object> Cache = new Dictionary<(string, Type), Object>();
+        static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
+
+        // Loads a file by extension; the same object comes back for the same file and kind.
+        internal static Object Load(string file, Type wanted)
         {
-            string stem = Path.GetFileNameWithoutExtension(file);
-            if (kind == typeof(GameObject))
+            wanted ??= typeof(Object);
+            if (!File.Exists(file))
             {
-                asset = LoadPrefab(key, stem);
+                return null;
             }
-            else if (kind == typeof(ScriptableObject))
+            string ext = Path.GetExtension(file).ToLowerInvariant();
+            Type kind;
+            if (ext == ".prefab")
             {
-                asset = LoadScriptable(key, stem, wanted);
+                kind = typeof(GameObject);
+            }
+            else if (ext == ".asset")
+            {
+                kind = typeof(ScriptableObject);
+            }
+            else if (ext == ".json" || ext == ".bytes")
+            {
+                kind = typeof(TextAsset);
+            }
+            else if (ext == ".png")
+            {
+                kind = wanted == typeof(Sprite) ? typeof(Sprite) : typeof(Texture2D);
+            }
+            else if (ext == ".wav")
+            {
+                kind = typeof(AudioClip);
             }
             else
             {
-                asset = kind == typeof(TextAsset) ? new TextAsset(File.ReadAllBytes(file))
-                    : kind == typeof(Sprite) ? Sprite.Create((Texture2D)Load(file, typeof(Texture2D)), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f))
-                    : kind == typeof(Texture2D) ? new Texture2D(1, 1)
-                    : kind == typeof(AudioClip) ? new AudioClip()
-                    : new Material((Shader)null);
-                asset.name = stem;
-                Cache[(key, kind)] = asset;
+                return null;
             }
-        }
-        if (asset is GameObject go && typeof(Component).IsAssignableFrom(wanted))
-        {
-            return go.GetComponent(wanted);
-        }
-        return asset != null && wanted.IsInstanceOfType(asset) ? asset : null;
-    }
-
-    static ScriptableObject LoadScriptable(string file, string stem, Type wanted)
-    {
-        using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file));
-        JsonElement root = doc.RootElement;
-        Type type = root.TryGetProperty("type", out JsonElement t) ? FindType(t.GetString(), typeof(ScriptableObject)) : wanted;
-        if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
-        {
-            Debug.LogError("Unknown asset type in " + file);
-            return null;
-        }
-        ScriptableObject so = ScriptableObject.CreateInstance(type);
-        so.name = stem;
-        Cache[(file, typeof(ScriptableObject))] = so;
-        SetFields(so, root, null);
-        return so;
-    }
-
-    // Prefabs stay outside the scene: never found, never awake.
-    static GameObject LoadPrefab(string file, string stem)
-    {
-        using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file));
-        var pending = new List<(Component, JsonElement)>();
-        GameObject root = Build(doc.RootElement, stem, pending);
-        Cache[(file, typeof(GameObject))] = root;
-        foreach ((Component c, JsonElement json) in pending)
-        {
-            SetFields(c, json, root);
-        }
-        return root;
-    }
-
-    static GameObject Build(JsonElement node, string defaultName, List<(Component, JsonElement)> pending)
-    {
-        var go = new GameObject(node.TryGetProperty("name", out JsonElement n) ? n.GetString() : defaultName, false);
-        foreach (JsonProperty p in node.EnumerateObject())
-        {
-            JsonElement v = p.Value;
-            switch (p.Name)
+            string key = Path.GetFullPath(file);
+            if (!Cache.TryGetValue((key, kind), out Object asset))
             {
-                case "active": go.activeFlag = v.GetBoolean(); break;
-                case "tag": go.tag = v.GetString(); break;
-                case "layer": go.layer = v.ValueKind == JsonValueKind.String ? LayerMask.NameToLayer(v.GetString()) : v.GetInt32(); break;
-                case "position": go.transform.localPosition = (Vector3)Convert(v, typeof(Vector3), null); break;
-                case "rotation": go.transform.localEulerAngles = (Vector3)Convert(v, typeof(Vector3), null); break;
-                case "scale": go.transform.localScale = (Vector3)Convert(v, typeof(Vector3), null); break;
-            }
-        }
-        if (node.TryGetProperty("components", out JsonElement comps))
-        {
-            foreach (JsonElement c in comps.EnumerateArray())
-            {
-                string typeName = c.GetProperty("type").GetString();
-                Type type = FindType(typeName, typeof(Component));
-                if (type == null)
+                string stem = Path.GetFileNameWithoutExtension(file);
+                if (kind == typeof(GameObject))
                 {
-                    Debug.LogError("Unknown component type " + typeName + " on " + go.name);
+                    asset = LoadPrefab(key, stem);
+                }
+                else if (kind == typeof(ScriptableObject))
+                {
+                    asset = LoadScriptable(key, stem, wanted);
+                }
+                else
+                {
+                    asset = kind == typeof(TextAsset) ? new TextAsset(File.ReadAllBytes(file))
+                        : kind == typeof(Sprite) ? Sprite.Create((Texture2D)Load(file, typeof(Texture2D)), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f))
+                        : kind == typeof(Texture2D) ? new Texture2D(1, 1)
+                        : new AudioClip();
+                    asset.name = stem;
+                    Cache[(key, kind)] = asset;
+                }
+            }
+            if (asset is GameObject go && typeof(Component).IsAssignableFrom(wanted))
+            {
+                return go.GetComponent(wanted);
+            }
+            return asset != null && wanted.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        static ScriptableObject LoadScriptable(string file, string stem, Type wanted)
+        {
+            using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file));
+            JsonElement root = doc.RootElement;
+            Type type = root.TryGetProperty("type", out JsonElement t) ? FindType(t.GetString(), typeof(ScriptableObject)) : wanted;
+            if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                Debug.LogError("Unknown asset type in " + file);
+                return null;
+            }
+            ScriptableObject so = ScriptableObject.CreateInstance(type);
+            so.name = stem;
+            Cache[(file, typeof(ScriptableObject))] = so;
+            SetFields(so, root, null);
+            return so;
+        }
+
+        // Prefabs stay outside the scene: never found, never awake.
+        static GameObject LoadPrefab(string file, string stem)
+        {
+            using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file));
+            var pending = new List<(Component, JsonElement)>();
+            GameObject root = Build(doc.RootElement, stem, pending);
+            Cache[(file, typeof(GameObject))] = root;
+            foreach ((Component c, JsonElement json) in pending)
+            {
+                SetFields(c, json, root);
+            }
+            return root;
+        }
+
+        static GameObject Build(JsonElement node, string defaultName, List<(Component, JsonElement)> pending)
+        {
+            var go = new GameObject(node.TryGetProperty("name", out JsonElement n) ? n.GetString() : defaultName, false);
+            if (node.TryGetProperty("position", out JsonElement position))
+            {
+                go.transform.localPosition = (Vector3)Convert(position, typeof(Vector3), null);
+            }
+            if (node.TryGetProperty("components", out JsonElement comps))
+            {
+                foreach (JsonElement c in comps.EnumerateArray())
+                {
+                    string typeName = c.GetProperty("type").GetString();
+                    Type type = FindType(typeName, typeof(Component));
+                    if (type == null)
+                    {
+                        Debug.LogError("Unknown component type " + typeName + " on " + go.name);
+                        continue;
+                    }
+                    pending.Add((type == typeof(Transform) ? go.transform : go.AddComponent(type), c));
+                }
+            }
+            if (node.TryGetProperty("children", out JsonElement children))
+            {
+                foreach (JsonElement c in children.EnumerateArray())
+                {
+                    Transform child = Build(c, "GameObject", pending).transform;
+                    child.parentT = go.transform;
+                    go.transform.children.Add(child);
+                }
+            }
+            return go;
+        }
+
+        // Public or [SerializeField] fields (base classes included); a settable public property otherwise.
+        static void SetFields(object target, JsonElement json, GameObject root)
+        {
+            Type type = target.GetType();
+            foreach (JsonProperty prop in json.EnumerateObject())
+            {
+                if (prop.Name == "type")
+                {
                     continue;
                 }
-                pending.Add((type == typeof(Transform) ? go.transform : go.AddComponent(type), c));
+                FieldInfo field = Array.Find(Cloner.Fields(type), f => f.Name == prop.Name);
+                PropertyInfo property = field == null ? type.GetProperty(prop.Name, BindingFlags.Instance | BindingFlags.Public) : null;
+                if (field != null)
+                {
+                    field.SetValue(target, Convert(prop.Value, field.FieldType, root));
+                }
+                else if (property != null && property.CanWrite)
+                {
+                    property.SetValue(target, Convert(prop.Value, property.PropertyType, root));
+                }
+                else
+                {
+                    Debug.LogWarning("No field " + prop.Name + " on " + type.Name);
+                }
             }
         }
-        if (node.TryGetProperty("children", out JsonElement children))
-        {
-            foreach (JsonElement c in children.EnumerateArray())
-            {
-                Transform child = Build(c, "GameObject", pending).transform;
-                child.parentT = go.transform;
-                go.transform.children.Add(child);
-            }
-        }
-        return go;
-    }
 
-    // Public or [SerializeField] fields (base classes included); a settable public property otherwise.
-    static void SetFields(object target, JsonElement json, GameObject root)
-    {
-        Type type = target.GetType();
-        foreach (JsonProperty prop in json.EnumerateObject())
+        static object Convert(JsonElement e, Type t, GameObject root)
         {
-            if (prop.Name == "type")
+            if (e.ValueKind == JsonValueKind.Null)
             {
-                continue;
+                return t.IsValueType ? Activator.CreateInstance(t) : null;
             }
-            FieldInfo field = Array.Find(Cloner.Fields(type), f => f.Name == prop.Name);
-            PropertyInfo property = field == null ? type.GetProperty(prop.Name, BindingFlags.Instance | BindingFlags.Public) : null;
-            if (field != null)
+            if (t == typeof(string))
             {
-                field.SetValue(target, Convert(prop.Value, field.FieldType, root));
+                return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
             }
-            else if (property != null && property.CanWrite)
+            if (t == typeof(bool))
             {
-                property.SetValue(target, Convert(prop.Value, property.PropertyType, root));
+                return e.GetBoolean();
             }
-            else
+            if (t.IsEnum)
             {
-                Debug.LogWarning("No field " + prop.Name + " on " + type.Name);
+                return e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString(), true) : Enum.ToObject(t, e.GetInt64());
             }
+            if (t.IsPrimitive || t == typeof(decimal))
+            {
+                return System.Convert.ChangeType(e.GetDouble(), t, CultureInfo.InvariantCulture);
+            }
+            if (t == typeof(Vector2) || t == typeof(Vector3))
+            {
+                var v = new Vector3(e[0].GetSingle(), e[1].GetSingle(), e.GetArrayLength() > 2 ? e[2].GetSingle() : 0);
+                return t == typeof(Vector2) ? (Vector2)v : v;
+            }
+            bool isList = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+            if (t.IsArray || isList)
+            {
+                Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
+                foreach (JsonElement x in e.EnumerateArray())
+                {
+                    list.Add(Convert(x, et, root));
+                }
+                if (isList)
+                {
+                    return list;
+                }
+                Array arr = Array.CreateInstance(et, list.Count);
+                list.CopyTo(arr, 0);
+                return arr;
+            }
+            if (e.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(t))
+            {
+                // A sub-asset, kept in its asset's file.
+                ScriptableObject sub = ScriptableObject.CreateInstance(FindType(e.GetProperty("type").GetString(), t));
+                SetFields(sub, e, root);
+                return sub;
+            }
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                return Reference(e.GetString(), t, root);
+            }
+            object obj = Cloner.New(t);
+            SetFields(obj, e, root);
+            return obj;
         }
-    }
 
-    static object Convert(JsonElement e, Type t, GameObject root)
-    {
-        if (e.ValueKind == JsonValueKind.Null)
+        // "#" = prefab root, "#a.b" = child path from the root; any other string is a Resources path.
+        static Object Reference(string s, Type t, GameObject root)
         {
-            return t.IsValueType ? Activator.CreateInstance(t) : null;
-        }
-        if (t == typeof(string))
-        {
-            return e.ValueKind == JsonValueKind.String ? e.GetString() : e.GetRawText();
-        }
-        if (t == typeof(bool))
-        {
-            return e.GetBoolean();
-        }
-        if (t.IsEnum)
-        {
-            return e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString(), true) : Enum.ToObject(t, e.GetInt64());
-        }
-        if (t.IsPrimitive || t == typeof(decimal))
-        {
-            return System.Convert.ChangeType(e.GetDouble(), t, CultureInfo.InvariantCulture);
-        }
-        if (t == typeof(Vector2) || t == typeof(Vector3))
-        {
-            var v = new Vector3(e[0].GetSingle(), e[1].GetSingle(), e.GetArrayLength() > 2 ? e[2].GetSingle() : 0);
-            return t == typeof(Vector2) ? (Vector2)v : v;
-        }
-        bool isList = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
-        if (t.IsArray || isList)
-        {
-            Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
-            foreach (JsonElement x in e.EnumerateArray())
+            if (!s.StartsWith("#"))
             {
-                list.Add(Convert(x, et, root));
+                return Resources.Load(s, t);
             }
-            if (isList)
+            Transform at = root?.transform;
+            foreach (string part in s.Substring(1).Split('.', StringSplitOptions.RemoveEmptyEntries))
             {
-                return list;
+                at = at?.children.Find(c => c.name == part);
             }
-            Array arr = Array.CreateInstance(et, list.Count);
-            list.CopyTo(arr, 0);
-            return arr;
-        }
-        if (e.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(t))
-        {
-            // A sub-asset, kept in its asset's file.
-            ScriptableObject sub = ScriptableObject.CreateInstance(FindType(e.GetProperty("type").GetString(), t));
-            SetFields(sub, e, root);
-            return sub;
-        }
-        if (typeof(Object).IsAssignableFrom(t))
-        {
-            return Reference(e.GetString(), t, root);
-        }
-        object obj = Cloner.New(t);
-        SetFields(obj, e, root);
-        return obj;
-    }
-
-    // "#" = prefab root, "#a.b" = child path from the root; any other string is a Resources path.
-    static Object Reference(string s, Type t, GameObject root)
-    {
-        if (!s.StartsWith("#"))
-        {
-            return Resources.Load(s, t);
-        }
-        Transform at = root?.transform;
-        foreach (string part in s.Substring(1).Split('.', StringSplitOptions.RemoveEmptyEntries))
-        {
-            at = at?.children.Find(c => c.name == part);
-        }
-        if (at == null)
-        {
-            Debug.LogWarning("No object at " + s + " in " + root?.name);
-            return null;
-        }
-        return typeof(Component).IsAssignableFrom(t) ? at.gameObject.GetComponent(t) : at.gameObject;
-    }
-
-    // A full name, or a short class name deriving from baseType, over every loaded assembly.
-    internal static Type FindType(string name, Type baseType)
-    {
-        if (Types.TryGetValue(name, out Type found))
-        {
-            return found;
-        }
-        for (int pass = 0; pass < 2 && found == null; pass++)
-        {
-            if (pass == 1)
+            if (at == null)
             {
-                LoadReferencedAssemblies();
+                Debug.LogWarning("No object at " + s + " in " + root?.name);
+                return null;
+            }
+            return typeof(Component).IsAssignableFrom(t) ? at.gameObject.GetComponent(t) : at.gameObject;
+        }
+
+        // A full name, or a short class name deriving from baseType, over every loaded assembly.
+        internal static Type FindType(string name, Type baseType)
+        {
+            if (Types.TryGetValue(name, out Type found))
+            {
+                return found;
             }
             foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
             {
                 found = asm.GetType(name);
                 if (found == null)
                 {
-                    foreach (Type t in TypesOf(asm))
+                    foreach (Type t in asm.GetTypes())
                     {
                         if (t.Name == name && baseType.IsAssignableFrom(t))
                         {
@@ -317,58 +312,11 @@ internal static class AssetFiles
                 }
                 found = null;
             }
-        }
-        if (found != null)
-        {
-            Types[name] = found;
-        }
-        return found;
-    }
-
-    static Type[] TypesOf(Assembly asm)
-    {
-        try
-        {
-            return asm.GetTypes();
-        }
-        catch (ReflectionTypeLoadException e)
-        {
-            return Array.FindAll(e.Types, t => t != null);
-        }
-    }
-
-    // Game assemblies not touched yet are not loaded: load those referenced or beside the program.
-    static void LoadReferencedAssemblies()
-    {
-        var names = new List<AssemblyName>();
-        foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
-        {
-            names.AddRange(asm.GetReferencedAssemblies());
-        }
-        foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-        {
-            try
+            if (found != null)
             {
-                names.Add(AssemblyName.GetAssemblyName(file));
+                Types[name] = found;
             }
-            catch (Exception)
-            {
-                // Not a managed assembly.
-            }
-        }
-        foreach (AssemblyName n in names)
-        {
-            if (!n.Name.StartsWith("System") && !n.Name.StartsWith("Microsoft") && n.Name != "netstandard")
-            {
-                try
-                {
-                    Assembly.Load(n);
-                }
-                catch (Exception)
-                {
-                    // Not available: nothing to search there.
-                }
-            }
+            return found;
         }
     }
 }

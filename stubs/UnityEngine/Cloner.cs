@@ -5,164 +5,158 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-namespace UnityEngine;
-
-internal static class Cloner
+namespace UnityEngine
 {
-    static readonly object Skip = new object();
-    static readonly Dictionary<Type, FieldInfo[]> FieldCache = new Dictionary<Type, FieldInfo[]>();
-
-    internal static Object Instantiate(Object original, Transform parent)
+    internal static class Cloner
     {
-        if (original is null || original.isDestroyed)
+        static readonly object Skip = new object();
+        static readonly Dictionary<Type, FieldInfo[]> FieldCache = new Dictionary<Type, FieldInfo[]>();
+
+        internal static Object Instantiate(Object original)
         {
-            throw new ArgumentException("The Object you want to instantiate is null.");
-        }
-        GameObject source = original as GameObject ?? ((Component)original).gameObject;
-        var map = new Dictionary<Object, Object>();
-        GameObject copy = CopyTree(source, map);
-        copy.name = source.name + "(Clone)";
-        foreach (KeyValuePair<Object, Object> pair in map)
-        {
-            if (pair.Key is Component c)
+            if (original is null || original.isDestroyed)
             {
-                CopyFields(c, pair.Value, map, 0);
+                throw new ArgumentException("The Object you want to instantiate is null.");
             }
-        }
-        if (parent != null)
-        {
-            copy.transform.SetParent(parent, false);
-        }
-        // Into the scene (unless placed under an object outside it), then wake.
-        if (parent is null || parent.gameObject.inScene)
-        {
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            var map = new Dictionary<Object, Object>();
+            GameObject copy = CopyTree(source, map);
+            copy.name = source.name + "(Clone)";
+            foreach (KeyValuePair<Object, Object> pair in map)
+            {
+                if (pair.Key is Component c)
+                {
+                    CopyFields(c, pair.Value, map, 0);
+                }
+            }
+            // Into the scene, then wake.
             Enter(copy);
             Engine.Refresh(copy);
+            return map[original];
         }
-        return map[original];
-    }
 
-    static void Enter(GameObject go)
-    {
-        go.inScene = true;
-        Engine.Objects.Add(go);
-        foreach (Transform child in go.transform.children)
+        static void Enter(GameObject go)
         {
-            Enter(child.gameObject);
-        }
-    }
-
-    // Objects and components are made fresh (initialisers run) outside the scene.
-    static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
-    {
-        var go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, activeFlag = src.activeFlag };
-        map[src] = go;
-        foreach (Component c in src.components)
-        {
-            map[c] = c is Transform && c.GetType() == typeof(Transform) ? go.transform : go.AddComponent(c.GetType());
-        }
-        foreach (Transform child in src.transform.children)
-        {
-            Transform t = CopyTree(child.gameObject, map).transform;
-            t.parentT = go.transform;
-            go.transform.children.Add(t);
-        }
-        return go;
-    }
-
-    // Unity-serialized fields: public or [SerializeField], not readonly, not [NonSerialized], no delegates;
-    // the engine stand-ins' own state fields are copied too.
-    internal static FieldInfo[] Fields(Type type)
-    {
-        if (!FieldCache.TryGetValue(type, out FieldInfo[] fields))
-        {
-            var list = new List<FieldInfo>();
-            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            go.inScene = true;
+            Engine.Objects.Add(go);
+            foreach (Transform child in go.transform.children)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                Enter(child.gameObject);
+            }
+        }
+
+        // Objects and components are made fresh (initialisers run) outside the scene.
+        static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(src.name, false) { layer = src.layer, tag = src.tag, activeFlag = src.activeFlag };
+            map[src] = go;
+            foreach (Component c in src.components)
+            {
+                map[c] = c is Transform && c.GetType() == typeof(Transform) ? go.transform : go.AddComponent(c.GetType());
+            }
+            foreach (Transform child in src.transform.children)
+            {
+                Transform t = CopyTree(child.gameObject, map).transform;
+                t.parentT = go.transform;
+                go.transform.children.Add(t);
+            }
+            return go;
+        }
+
+        // Unity-serialized fields: public or [SerializeField], not readonly, not [NonSerialized], no delegates;
+        // the engine stand-ins' own state fields are copied too.
+        internal static FieldInfo[] Fields(Type type)
+        {
+            if (!FieldCache.TryGetValue(type, out FieldInfo[] fields))
+            {
+                var list = new List<FieldInfo>();
+                for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 {
-                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType)
-                        && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Object).Assembly))
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        list.Add(f);
+                        if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                            && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Object).Assembly))
+                        {
+                            list.Add(f);
+                        }
                     }
                 }
+                fields = list.ToArray();
+                FieldCache[type] = fields;
             }
-            fields = list.ToArray();
-            FieldCache[type] = fields;
+            return fields;
         }
-        return fields;
-    }
 
-    static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
-    {
-        foreach (FieldInfo f in Fields(src.GetType()))
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
-            object v = Copy(f.GetValue(src), map, depth);
-            if (v != Skip)
+            foreach (FieldInfo f in Fields(src.GetType()))
             {
-                f.SetValue(dst, v);
-            }
-        }
-    }
-
-    static object Copy(object v, Dictionary<Object, Object> map, int depth)
-    {
-        if (v is null || v is string)
-        {
-            return v;
-        }
-        if (v is Object u)
-        {
-            return map.TryGetValue(u, out Object m) ? m : u;
-        }
-        Type t = v.GetType();
-        if (t.IsValueType)
-        {
-            return v;
-        }
-        if (v is Delegate)
-        {
-            return Skip;
-        }
-        if (depth > 10)
-        {
-            return Skip;
-        }
-        if (v is Array a)
-        {
-            Array r = Array.CreateInstance(t.GetElementType(), a.Length);
-            for (int i = 0; i < a.Length; i++)
-            {
-                object e = Copy(a.GetValue(i), map, depth + 1);
-                r.SetValue(e == Skip ? null : e, i);
-            }
-            return r;
-        }
-        if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-        {
-            var r = (IList)Activator.CreateInstance(t);
-            foreach (object item in (IList)v)
-            {
-                object e = Copy(item, map, depth + 1);
-                if (e != Skip)
+                object v = Copy(f.GetValue(src), map, depth);
+                if (v != Skip)
                 {
-                    r.Add(e);
+                    f.SetValue(dst, v);
                 }
             }
-            return r;
         }
-        if (t.IsDefined(typeof(SerializableAttribute), false) && !t.FullName.StartsWith("System."))
-        {
-            object r = New(t);
-            CopyFields(v, r, map, depth + 1);
-            return r;
-        }
-        return Skip;
-    }
 
-    internal static object New(Type t) =>
-        t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-            ? Activator.CreateInstance(t, true)
-            : RuntimeHelpers.GetUninitializedObject(t);
+        static object Copy(object v, Dictionary<Object, Object> map, int depth)
+        {
+            if (v is null || v is string)
+            {
+                return v;
+            }
+            if (v is Object u)
+            {
+                return map.TryGetValue(u, out Object m) ? m : u;
+            }
+            Type t = v.GetType();
+            if (t.IsValueType)
+            {
+                return v;
+            }
+            if (v is Delegate)
+            {
+                return Skip;
+            }
+            if (depth > 10)
+            {
+                return Skip;
+            }
+            if (v is Array a)
+            {
+                Array r = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++)
+                {
+                    object e = Copy(a.GetValue(i), map, depth + 1);
+                    r.SetValue(e == Skip ? null : e, i);
+                }
+                return r;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var r = (IList)Activator.CreateInstance(t);
+                foreach (object item in (IList)v)
+                {
+                    object e = Copy(item, map, depth + 1);
+                    if (e != Skip)
+                    {
+                        r.Add(e);
+                    }
+                }
+                return r;
+            }
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !t.FullName.StartsWith("System."))
+            {
+                object r = New(t);
+                CopyFields(v, r, map, depth + 1);
+                return r;
+            }
+            return Skip;
+        }
+
+        internal static object New(Type t) =>
+            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true)
+                : RuntimeHelpers.GetUninitializedObject(t);
+    }
 }

@@ -4,282 +4,253 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace UnityEngine;
-
-public class Object
+namespace UnityEngine
 {
-    [NonSerialized] string objectName = "";
-    [NonSerialized] internal bool isDestroyed;
-
-    public virtual string name
+    public class Object
     {
-        get => objectName;
-        set => objectName = value;
-    }
+        [NonSerialized] string objectName = "";
+        [NonSerialized] internal bool isDestroyed;
 
-    static bool IsNull(Object o) => o is null || o.isDestroyed;
-
-    // A destroyed object compares equal to null, like Unity's.
-    public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
-    public static bool operator !=(Object a, Object b) => !(a == b);
-    public static implicit operator bool(Object o) => !IsNull(o);
-    public override bool Equals(object other) => ReferenceEquals(this, other) || other is null && isDestroyed;
-    public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-    public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
-
-    public static void Destroy(Object obj) => Engine.MarkDestroy(obj, 0f);
-    public static void Destroy(Object obj, float t) => Engine.MarkDestroy(obj, t);
-    public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-
-    public static void DontDestroyOnLoad(Object target)
-    {
-        GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-        if (go != null)
+        public virtual string name
         {
-            go.transform.root.gameObject.keepOnLoad = true;
+            get => objectName;
+            set => objectName = value;
         }
-    }
 
-    public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
-}
+        static bool IsNull(Object o) => o is null || o.isDestroyed;
 
-public sealed class GameObject : Object
-{
-    internal readonly List<Component> components = new List<Component>();
-    internal bool activeFlag = true;
-    internal bool inScene;
-    internal bool keepOnLoad;
-    string tagName = "Untagged";
+        // A destroyed object compares equal to null, like Unity's.
+        public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !IsNull(o);
+        public override bool Equals(object other) => ReferenceEquals(this, other) || other is null && isDestroyed;
+        public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
+        public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
-    public GameObject() : this("New Game Object")
-    {
-    }
+        public static void Destroy(Object obj) => Engine.MarkDestroy(obj, 0f);
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-    public GameObject(string name) : this(name, true)
-    {
-    }
-
-    internal GameObject(string name, bool scene)
-    {
-        this.name = name;
-        var t = new Transform();
-        t.gameObject = this;
-        components.Add(t);
-        if (scene)
+        public static void DontDestroyOnLoad(Object target)
         {
-            inScene = true;
-            Engine.Objects.Add(this);
-        }
-    }
-
-    public Transform transform => (Transform)components[0];
-    public GameObject gameObject => this;
-    public int layer { get; set; }
-    public bool activeSelf => activeFlag;
-    public bool activeInHierarchy => activeFlag && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-
-    public string tag
-    {
-        get => tagName;
-        set => tagName = value ?? "Untagged";
-    }
-
-    public bool CompareTag(string t) => tagName == t;
-
-    public void SetActive(bool value)
-    {
-        if (activeFlag != value)
-        {
-            activeFlag = value;
-            Engine.Refresh(this);
-        }
-    }
-
-    public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
-
-    public Component AddComponent(Type type)
-    {
-        var c = (Component)Activator.CreateInstance(type, true);
-        c.gameObject = this;
-        if (c is Transform t)
-        {
-            // A RectTransform takes the place of the plain Transform.
-            t.CopyFrom(transform);
-            components[0] = t;
-        }
-        else
-        {
-            components.Add(c);
-        }
-        if (c is Behaviour b && inScene)
-        {
-            Engine.RefreshBehaviour(b);
-        }
-        return c;
-    }
-
-    public T GetComponent<T>()
-    {
-        foreach (Component c in components)
-        {
-            if (c is T t)
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null)
             {
-                return t;
+                go.transform.root.gameObject.keepOnLoad = true;
             }
         }
-        return default;
+
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original);
     }
 
-    public Component GetComponent(Type type)
+    public sealed class GameObject : Object
     {
-        foreach (Component c in components)
+        internal readonly List<Component> components = new List<Component>();
+        internal bool activeFlag = true;
+        internal bool inScene;
+        internal bool keepOnLoad;
+        string tagName = "Untagged";
+
+        public GameObject(string name) : this(name, true)
         {
-            if (type.IsInstanceOfType(c))
+        }
+
+        internal GameObject(string name, bool scene)
+        {
+            this.name = name;
+            var t = new Transform();
+            t.gameObject = this;
+            components.Add(t);
+            if (scene)
             {
-                return c;
+                inScene = true;
+                Engine.Objects.Add(this);
             }
         }
-        return null;
-    }
 
-    public T[] GetComponents<T>()
-    {
-        var list = new List<T>();
-        foreach (Component c in components)
+        public Transform transform => (Transform)components[0];
+        public int layer { get; set; }
+        public bool activeSelf => activeFlag;
+        public bool activeInHierarchy => activeFlag && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+
+        public string tag
         {
-            if (c is T t)
+            get => tagName;
+            set => tagName = value ?? "Untagged";
+        }
+
+        public bool CompareTag(string t) => tagName == t;
+
+        public void SetActive(bool value)
+        {
+            if (activeFlag != value)
             {
-                list.Add(t);
+                activeFlag = value;
+                Engine.Refresh(this);
             }
         }
-        return list.ToArray();
-    }
 
-    public T GetComponentInChildren<T>(bool includeInactive = false)
-    {
-        T[] all = GetComponentsInChildren<T>(includeInactive);
-        return all.Length > 0 ? all[0] : default;
-    }
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-    // Root first, then depth-first pre-order; inactive objects are skipped unless asked for.
-    public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-    {
-        var list = new List<T>();
-        Collect(this, includeInactive, list);
-        return list.ToArray();
-    }
-
-    static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
-    {
-        if (!includeInactive && !go.activeInHierarchy)
+        public Component AddComponent(Type type)
         {
-            return;
-        }
-        foreach (Component c in go.components)
-        {
-            if (c is T t)
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.gameObject = this;
+            if (c is Transform t)
             {
-                list.Add(t);
+                // A RectTransform takes the place of the plain Transform.
+                t.CopyFrom(transform);
+                components[0] = t;
             }
-        }
-        foreach (Transform child in go.transform.children)
-        {
-            Collect(child.gameObject, includeInactive, list);
-        }
-    }
-
-    public static GameObject Find(string name)
-    {
-        foreach (GameObject go in Engine.Objects)
-        {
-            if (go.name == name && !go.isDestroyed && go.activeInHierarchy)
+            else
             {
-                return go;
+                components.Add(c);
             }
-        }
-        return null;
-    }
-
-    public static GameObject FindWithTag(string tag)
-    {
-        foreach (GameObject go in Engine.Objects)
-        {
-            if (go.tagName == tag && !go.isDestroyed && go.activeInHierarchy)
+            if (c is Behaviour b && inScene)
             {
-                return go;
+                Engine.RefreshBehaviour(b);
             }
+            return c;
         }
-        return null;
-    }
-}
 
-public class Component : Object
-{
-    [NonSerialized] GameObject owner;
-
-    public GameObject gameObject
-    {
-        get => owner;
-        internal set => owner = value;
-    }
-
-    public Transform transform => owner.transform;
-
-    public override string name
-    {
-        get => owner.name;
-        set => owner.name = value;
-    }
-
-    public string tag
-    {
-        get => owner.tag;
-        set => owner.tag = value;
-    }
-
-    public bool CompareTag(string t) => owner.CompareTag(t);
-    public T GetComponent<T>() => owner.GetComponent<T>();
-    public Component GetComponent(Type type) => owner.GetComponent(type);
-    public T[] GetComponents<T>() => owner.GetComponents<T>();
-    public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-    public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
-}
-
-public class Behaviour : Component
-{
-    internal bool enabledFlag = true;
-    [NonSerialized] internal bool awoken;
-    [NonSerialized] internal bool started;
-    [NonSerialized] internal bool onEnableSent;
-
-    public bool enabled
-    {
-        get => enabledFlag;
-        set
+        public T GetComponent<T>()
         {
-            if (enabledFlag != value)
+            foreach (Component c in components)
             {
-                enabledFlag = value;
-                if (gameObject.inScene)
+                if (c is T t)
                 {
-                    Engine.RefreshBehaviour(this);
+                    return t;
+                }
+            }
+            return default;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components)
+            {
+                if (type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default;
+        }
+
+        // Root first, then depth-first pre-order; inactive objects are skipped unless asked for.
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            Collect(this, includeInactive, list);
+            return list.ToArray();
+        }
+
+        static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
+        {
+            if (!includeInactive && !go.activeInHierarchy)
+            {
+                return;
+            }
+            foreach (Component c in go.components)
+            {
+                if (c is T t)
+                {
+                    list.Add(t);
+                }
+            }
+            foreach (Transform child in go.transform.children)
+            {
+                Collect(child.gameObject, includeInactive, list);
+            }
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject go in Engine.Objects)
+            {
+                if (go.name == name && !go.isDestroyed && go.activeInHierarchy)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag)
+        {
+            foreach (GameObject go in Engine.Objects)
+            {
+                if (go.tagName == tag && !go.isDestroyed && go.activeInHierarchy)
+                {
+                    return go;
+                }
+            }
+            return null;
+        }
+    }
+
+    public class Component : Object
+    {
+        [NonSerialized] GameObject owner;
+
+        public GameObject gameObject
+        {
+            get => owner;
+            internal set => owner = value;
+        }
+
+        public Transform transform => owner.transform;
+
+        public override string name
+        {
+            get => owner.name;
+            set => owner.name = value;
+        }
+
+        public bool CompareTag(string t) => owner.CompareTag(t);
+        public T GetComponent<T>() => owner.GetComponent<T>();
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool enabledFlag = true;
+        [NonSerialized] internal bool awoken;
+        [NonSerialized] internal bool started;
+        [NonSerialized] internal bool onEnableSent;
+
+        public bool enabled
+        {
+            get => enabledFlag;
+            set
+            {
+                if (enabledFlag != value)
+                {
+                    enabledFlag = value;
+                    if (gameObject.inScene)
+                    {
+                        Engine.RefreshBehaviour(this);
+                    }
                 }
             }
         }
     }
-}
 
-public class MonoBehaviour : Behaviour
-{
-    public Coroutine StartCoroutine(IEnumerator routine)
+    public class MonoBehaviour : Behaviour
     {
-        var c = new Coroutine(this, routine);
-        c.Step();
-        if (!c.done)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
-            Engine.Coroutines.Add(c);
+            var c = new Coroutine(this, routine);
+            c.Step();
+            if (!c.done)
+            {
+                Engine.Coroutines.Add(c);
+            }
+            return c;
         }
-        return c;
     }
 }

@@ -46,13 +46,6 @@ namespace GARMEREL.Frame.Manager.Managers.AnimationManager
             // A callback may start another animation, so the list is walked as a copy.
             foreach (var item in playing.ToArray())
             {
-                // An animator destroyed while playing never calls back.
-                if (item.animator == null)
-                {
-                    playing.Remove(item);
-                    continue;
-                }
-
                 var info = item.animator.GetCurrentAnimatorStateInfo(0);
                 if (info.IsName(item.animName) && info.normalizedTime >= 1)
                 {

@@ -14,7 +14,6 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
         private string path;
         private Object asset;
         private int referenceCount;
-        private bool isLoading;
         private Action<string, Object> loadedCallbacks;
 
         public string Path => path;
@@ -31,7 +30,8 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
         }
 
         /// <summary>
-        /// 异步加载; a loaded asset calls back at once, a load in flight gains one more callback.
+        /// 异步加载; a loaded asset calls back at once, else the load's arrival calls back every
+        /// callback waiting.
         /// </summary>
         public void LoadAsync(Action<string, Object> callback = null)
         {
@@ -44,15 +44,8 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
             }
 
             loadedCallbacks += callback;
-            if (isLoading)
-            {
-                return;
-            }
-
-            isLoading = true;
             Addressables.LoadAssetAsync<Object>(path).Completed += operation =>
             {
-                isLoading = false;
                 asset = operation.Result;
                 Finish();
                 var callbacks = loadedCallbacks;
@@ -76,10 +69,7 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
 
         public void UnLoad()
         {
-            if (referenceCount > 0)
-            {
-                referenceCount--;
-            }
+            referenceCount--;
         }
 
         /// <summary>

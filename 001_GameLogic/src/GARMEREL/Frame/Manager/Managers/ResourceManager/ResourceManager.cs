@@ -65,7 +65,7 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
         }
 
         /// <summary>
-        /// 帧回收
+        /// 每秒回收: runs on the resource manager's channel, once a second
         /// </summary>
         private void RecycleUpdate(float deltaTime)
         {
