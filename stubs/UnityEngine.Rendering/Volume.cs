@@ -59,52 +59,40 @@ namespace UnityEngine.Rendering
         }
     }
 
-    [Serializable]
-    public class FloatParameter : VolumeParameter<float>
-    {
-        public FloatParameter(float value) : base(value)
-        {
-        }
-    }
-
     // Value kept within min..max, on construction and on set.
     [Serializable]
-    public class ClampedFloatParameter : FloatParameter
+    public class ClampedParameter<T> : VolumeParameter<T> where T : IComparable<T>
     {
-        public float min;
-        public float max;
+        public T min;
+        public T max;
 
-        public ClampedFloatParameter(float value, float min, float max) : base(value)
+        public ClampedParameter(T value, T min, T max)
         {
             this.min = min;
             this.max = max;
             this.value = value;
         }
 
-        public override float value
+        public override T value
         {
             get { return m_Value; }
-            set { m_Value = Math.Max(min, Math.Min(max, value)); }
+            set { m_Value = value.CompareTo(min) < 0 ? min : value.CompareTo(max) > 0 ? max : value; }
         }
     }
 
     [Serializable]
-    public class ClampedIntParameter : IntParameter
+    public class ClampedFloatParameter : ClampedParameter<float>
     {
-        public int min;
-        public int max;
-
-        public ClampedIntParameter(int value, int min, int max) : base(value)
+        public ClampedFloatParameter(float value, float min, float max) : base(value, min, max)
         {
-            this.min = min;
-            this.max = max;
-            this.value = value;
         }
+    }
 
-        public override int value
+    [Serializable]
+    public class ClampedIntParameter : ClampedParameter<int>
+    {
+        public ClampedIntParameter(int value, int min, int max) : base(value, min, max)
         {
-            get { return m_Value; }
-            set { m_Value = Math.Max(min, Math.Min(max, value)); }
         }
     }
 

@@ -117,17 +117,28 @@ namespace UnityEngine
         static ScriptableObject LoadScriptable(string file, string stem, Type wanted)
         {
             using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file));
-            JsonElement root = doc.RootElement;
-            Type type = root.TryGetProperty("type", out JsonElement t) ? FindType(t.GetString(), typeof(ScriptableObject)) : wanted;
+            ScriptableObject so = NewScriptable(doc.RootElement, wanted, null);
+            if (so != null)
+            {
+                so.name = stem;
+                Cache[(file, typeof(ScriptableObject))] = so;
+            }
+            return so;
+        }
+
+        // An asset, or a sub-asset kept in its asset's file: an object of its "type" (else the
+        // wanted type) with its fields set.
+        static ScriptableObject NewScriptable(JsonElement json, Type wanted, GameObject root)
+        {
+            string typeName = json.TryGetProperty("type", out JsonElement t) ? t.GetString() : null;
+            Type type = typeName != null ? FindType(typeName, typeof(ScriptableObject)) : wanted;
             if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                Debug.LogError("Unknown asset type in " + file);
+                Debug.LogError("Unknown asset type " + (typeName ?? wanted.Name));
                 return null;
             }
             ScriptableObject so = ScriptableObject.CreateInstance(type);
-            so.name = stem;
-            Cache[(file, typeof(ScriptableObject))] = so;
-            SetFields(so, root, null);
+            SetFields(so, json, root);
             return so;
         }
 
@@ -251,10 +262,7 @@ namespace UnityEngine
             }
             if (e.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(t))
             {
-                // A sub-asset, kept in its asset's file.
-                ScriptableObject sub = ScriptableObject.CreateInstance(FindType(e.GetProperty("type").GetString(), t));
-                SetFields(sub, e, root);
-                return sub;
+                return NewScriptable(e, t, root);
             }
             if (typeof(Object).IsAssignableFrom(t))
             {

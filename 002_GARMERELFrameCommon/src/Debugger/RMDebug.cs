@@ -27,6 +27,7 @@ namespace GARMEREL.Frame.Common.Debugger {
         /// </summary>
         public static void Init() {
             Debug.Log("[RMDebug]开启");
+            Directory.CreateDirectory(LOG_PATH);
 
             // The threaded event can be raised off the main thread, so LogCallback must not touch
             // Unity objects.
@@ -49,7 +50,6 @@ namespace GARMEREL.Frame.Common.Debugger {
         static void LogCallback(string condition, string stackTrace, LogType type) {
             // One file a day; the lock keeps lines from other threads whole.
             lock (logLock) {
-                Directory.CreateDirectory(LOG_PATH);
                 File.AppendAllText(LOG_PATH + DateTime.Now.ToString("yyyy-MM-dd") + ".log",
                     "[" + GetTime() + "] [" + type + "] " + condition + Environment.NewLine + stackTrace + Environment.NewLine);
             }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using GARMEREL.Frame.Common.RMTimer;
 
@@ -28,8 +29,16 @@ namespace GARMEREL.Frame.Manager.Managers.AsyncHandleManager
     {
         private Dictionary<AsyncConst, Queue<AsyncHandleBase>> queues = new Dictionary<AsyncConst, Queue<AsyncHandleBase>>();
 
+        /// <summary>
+        /// Every queue exists from the start, so a handle that queues another kind while the
+        /// queues run changes no collection being walked.
+        /// </summary>
         protected override void OnInit()
         {
+            foreach (AsyncConst type in Enum.GetValues(typeof(AsyncConst)))
+            {
+                queues.Add(type, new Queue<AsyncHandleBase>());
+            }
             timer.AddListener(TimerType.NormalUpdate, UpdateQueues);
         }
 
@@ -45,12 +54,7 @@ namespace GARMEREL.Frame.Manager.Managers.AsyncHandleManager
 
         public void AddHandle_internal(AsyncConst type, AsyncHandleBase handle)
         {
-            if (!queues.TryGetValue(type, out var queue))
-            {
-                queue = new Queue<AsyncHandleBase>();
-                queues.Add(type, queue);
-            }
-            queue.Enqueue(handle);
+            queues[type].Enqueue(handle);
         }
 
         public void AddHandlePack_internal(AsyncConst type, AsyncHandlePack pack)
@@ -63,8 +67,7 @@ namespace GARMEREL.Frame.Manager.Managers.AsyncHandleManager
 
         private void UpdateQueues(float deltaTime)
         {
-            // A copy: a handle may add the first queue of another kind.
-            foreach (var queue in new List<Queue<AsyncHandleBase>>(queues.Values))
+            foreach (var queue in queues.Values)
             {
                 while (queue.Count > 0)
                 {
