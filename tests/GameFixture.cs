@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Example;
+using GARMEREL.Frame.Manager.Managers.PageManager;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,15 @@ namespace Tests
                 Commands.Execute(line, output);
             }
             return output.ToString();
+        }
+
+        /// <summary>
+        /// The component at a dotted child path of the topmost open page of that name.
+        /// </summary>
+        public static T Get<T>(string page, string path)
+        {
+            var go = Commands.OpenPages().First(p => p.name == page + "(Clone)");
+            return PageUtils.GenAllChildNameMap(go)[path].GetComponent<T>();
         }
 
         public static string[] OpenPageNames()

@@ -36,14 +36,7 @@ namespace Tests
 
         private static string Text(int id) => Global.MultiLanguageManager.GetValue(id);
 
-        /// <summary>
-        /// The component at a dotted child path of the topmost open page of that name.
-        /// </summary>
-        private static T Get<T>(string page, string path)
-        {
-            var go = Commands.OpenPages().First(p => p.name == page + "(Clone)");
-            return PageUtils.GenAllChildNameMap(go)[path].GetComponent<T>();
-        }
+        private static T Get<T>(string page, string path) => GameFixture.Get<T>(page, path);
 
         /// <summary>
         /// A started game (HUD open) with the start menu open.

@@ -42,7 +42,7 @@ namespace Tests
                 GameFixture.Run("click GameObject.start", "frames 3");
             }
             Restore();
-            Page("hud_page", "results.title").GetComponent<TMP_Text>().text = "";
+            GameFixture.Get<TMP_Text>("hud_page", "results.title").text = "";
         }
 
         public void Dispose()
@@ -78,7 +78,7 @@ namespace Tests
             }, true);
             Info.loopTime = 0;
             GameFixture.Run("key E", "frames 2");
-            Assert.Same(sprite, Page("book_page", "book").GetComponent<Image>().sprite);
+            Assert.Same(sprite, GameFixture.Get<Image>("book_page", "book").sprite);
             Assert.True(Info.isLockPlayer && Info.isReadBook && book.pickAudio.isPlaying);
 
             GameFixture.Run(close, "frames 2");
@@ -581,10 +581,7 @@ namespace Tests
 
         private static bool Playing(Component c, string state) => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
 
-        private static Transform Page(string page, string path) =>
-            PageUtils.GenAllChildNameMap(Commands.OpenPages().First(p => p.name.StartsWith(page)))[path];
-
-        private static string Text(string path) => Page("hud_page", path).GetComponent<TMP_Text>().text;
+        private static string Text(string path) => GameFixture.Get<TMP_Text>("hud_page", path).text;
 
         private static string Ending(int n) => Global.MultiLanguageManager.GetValue(120) + n;
     }

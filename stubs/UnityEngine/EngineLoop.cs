@@ -210,7 +210,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components.ToArray())
                 {
-                    if (c is MonoBehaviour b && b.started && b.onEnableSent && !b.isDestroyed && Find(b.GetType(), message) != null)
+                    if (c is MonoBehaviour b && b.started && b.onEnableSent && !b.isDestroyed)
                     {
                         Send(b, message);
                     }
