@@ -48,6 +48,13 @@ namespace Tests
             Assert.Equal(3, main);
             Assert.Equal(1, resMgr);
             Assert.Equal(new[] { 3f }, changes);
+
+            // The time the listeners take counts in the next frame's delta.
+            timer.ChangeInterval(TimerType.ResMgr, 0.2f);
+            timer.AddListener(TimerType.CameraUpdate, _ => System.Threading.Thread.Sleep(300));
+            timer.Update();
+            timer.Update();
+            Assert.Equal(3, resMgr);
         }
 
         [Fact]
@@ -63,9 +70,10 @@ namespace Tests
 
             timer.Pause(TimerType.NormalUpdate);
             Assert.True(timer.IsPaused(TimerType.NormalUpdate));
-            // In play mode a paused channel's listeners still run.
             timer.Update();
+            Assert.Equal(0, ticks);
             timer.Play(TimerType.NormalUpdate);
+            timer.Update();
             Assert.Equal(new[] { 0f, 1f }, changes);
             Assert.Equal(1, ticks);
 

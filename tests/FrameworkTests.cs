@@ -210,7 +210,7 @@ namespace Tests
         }
 
         [Fact]
-        public void APageWithNoScriptClassIsRefused()
+        public void APageWithNoScriptClassOrPrefabIsRefused()
         {
             var item = InitConfig.Config.pageConfig.items.First(i => i.name == PageConst.BOOK_PAGE);
             var className = item.fullClassName;
@@ -226,6 +226,20 @@ namespace Tests
             {
                 item.fullClassName = className;
             }
+
+            var path = item.path;
+            item.path = "Pages/no_such_page.prefab";
+            try
+            {
+                Assert.Single(Logs.Errors(() => Assert.Equal(-1, Open(PageConst.BOOK_PAGE))));
+            }
+            finally
+            {
+                item.path = path;
+            }
+            var book = Open(PageConst.BOOK_PAGE);
+            Assert.Equal((count + 1, "book_page(Clone)"), (popup.childCount, Top(popup.gameObject).name));
+            Close(book);
         }
     }
 

@@ -270,6 +270,7 @@ namespace Tests
             var doorAudio = door.GetComponent<Door>().audioSource;
             Run("frames 1");
             Assert.Equal(Text(104).Replace("{!interact}", "●"), tip.text);
+            Assert.Equal("● or ●", Util.TextUtil.FormatText("{!interact} or {!interact}"));
             Run("key E");
             Assert.True(door.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("door_open"));
             Assert.True(doorAudio.isPlaying);

@@ -344,6 +344,9 @@ namespace Tests
             Spawn<SpriteLight>(l => { l.need = "match"; l.drop = Body("drop"); l.name = "light"; }, true);
             GameFixture.Run("key E");
             Assert.Null(Proxy.PickedGo);
+            var stone = Held("stone");
+            GameFixture.Run("key E");
+            Assert.Same(stone, Proxy.PickedGo);
             var match = Held("match");
             GameFixture.Run("key E");
             Assert.True(match == null);
@@ -446,17 +449,17 @@ namespace Tests
         {
             var ui = Global.PageManager.UIRoot.uiCamera;
             int Stacked() => Camera.main.GetUniversalAdditionalCameraData().cameraStack.Count(c => c == ui);
-            Assert.True(Stacked() >= 1);
+            Assert.Equal(1, Stacked());
+            Camera.main.GetUniversalAdditionalCameraData().cameraStack.Remove(ui);
             GameObject sceneCamera = null;
             SceneManager.RegisterScene("t3_scene", () => (sceneCamera = new GameObject("camera") { tag = "MainCamera" }).AddComponent<Camera>());
-            int before = Stacked();
             Object.DontDestroyOnLoad(Player);
             Object.DontDestroyOnLoad(Global.UiAudio);
             Object.DontDestroyOnLoad(GameObject.Find("Global Volume"));
             Spawn<LoadScene>().Load("t3_scene");
             made.Add(sceneCamera);
             Assert.NotNull(sceneCamera);
-            Assert.Equal(before + 1, Stacked());
+            Assert.Equal(1, Stacked());
         }
 
         [Fact]

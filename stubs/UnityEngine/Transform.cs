@@ -55,6 +55,12 @@ namespace UnityEngine
             set => localRot = parentT is null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
 
+        public Quaternion localRotation
+        {
+            get => localRot;
+            set => localRot = value;
+        }
+
         public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 forward => rotation * Vector3.forward;

@@ -147,7 +147,7 @@ namespace GameLogic
 
             go.transform.SetParent(holdPos);
             go.transform.localPosition = Vector3.zero;
-            go.transform.rotation = Quaternion.identity;
+            go.transform.localRotation = Quaternion.identity;
             // Disabling the collider keeps the ray from hitting the held object, and a kinematic
             // body stops it falling out of the hand.
             go.GetComponent<Collider>().enabled = false;
@@ -191,7 +191,7 @@ namespace GameLogic
             pickedGo = go;
             go.transform.SetParent(holdPos);
             go.transform.localPosition = Vector3.zero;
-            go.transform.rotation = Quaternion.identity;
+            go.transform.localRotation = Quaternion.identity;
             go.GetComponent<Collider>().enabled = false;
             go.GetComponent<Rigidbody>().isKinematic = true;
             return true;

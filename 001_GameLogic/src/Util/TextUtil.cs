@@ -6,9 +6,9 @@ namespace Util
     {
         public static string FormatText(string text)
         {
-            // An empty match means there is no placeholder. Only the first match is replaced, and
-            // the greedy .+ runs to the last closing brace.
-            string regexStr = Regex.Match(text, "\\{!.+\\}").Value;
+            // An empty match means there is no placeholder. Only the first placeholder is replaced
+            // (each copy of it); the lazy .+? stops at its own closing brace.
+            string regexStr = Regex.Match(text, "\\{!.+?\\}").Value;
             if (regexStr.Length < 3)
             {
                 return text;

@@ -162,9 +162,8 @@ namespace GARMEREL.Frame.Common.RMTimer {
                 // or less cannot loop forever; each run passes the whole frame delta, not the
                 // interval.
                 for (var i = 0; i < 50 && timeLeft <= 0; i++) {
-                    // Listeners still run while Paused when the player is in play mode; the pause
-                    // state only blocks them outside play mode.
-                    if (!IsPaused() || UnityEngine.Application.isPlaying) {
+                    // A paused channel's listeners do not run.
+                    if (!IsPaused()) {
                         this.deltaTime = deltaTime;
                         // Throws if OnDestroy has cleared onExecute and Update is still called.
                         onExecute(deltaTime);

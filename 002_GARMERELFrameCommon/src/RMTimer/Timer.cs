@@ -78,15 +78,16 @@ namespace GARMEREL.Frame.Common.RMTimer {
                 return;
             }
             // 计算差值
-            var deltaTime = (DateTime.Now.Ticks - cacheTime) / (float)TimeSpan.TicksPerSecond;
+            var now = DateTime.Now.Ticks;
+            var deltaTime = (now - cacheTime) / (float)TimeSpan.TicksPerSecond;
             // Channels update strictly in orderList order; a listener that changes another
             // channel's interval affects that channel later in the same frame only if it comes
             // after this one.
             foreach (var type in orderList) {
                 handlerMap[type].Update(deltaTime);
             }
-            // 更新缓存时间
-            cacheTime = DateTime.Now.Ticks;
+            // 更新缓存时间: the time read before the callbacks, so their run time counts in the next delta
+            cacheTime = now;
         }
 
         /// <summary>

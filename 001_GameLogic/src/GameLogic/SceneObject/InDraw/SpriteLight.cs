@@ -28,8 +28,8 @@ namespace GameLogic.SceneObject.InDraw
 
         public override void Interact()
         {
-            // Any held object is accepted here; only the tip compares it against need.
-            if (need == null || need == "" || interactProxy.PickedGo == null)
+            // Only the held object named need is traded.
+            if (need == null || need == "" || interactProxy.PickedGo == null || interactProxy.PickedGo.name != need)
             {
                 return;
             }
@@ -47,9 +47,8 @@ namespace GameLogic.SceneObject.InDraw
 
         void Update()
         {
-            // The tip is set to the prompt only when the held object matches need; with any other
-            // object it keeps its last value.
-            if (need == null || need == "" || interactProxy.PickedGo == null)
+            // The tip is the prompt only when the held object matches need; else it is empty.
+            if (need == null || need == "" || interactProxy.PickedGo == null || interactProxy.PickedGo.name != need)
             {
                 tipText = Global.MultiLanguageManager.GetItem(1);
             }

@@ -241,6 +241,14 @@ namespace GARMEREL.Frame.Manager.Managers.PageManager
                 return -1;
             }
 
+            // 预制件不存在: refused here, since a load handle that never finishes would hold the queue
+            if (Resources.Load(config.path) == null)
+            {
+                RMDebug.LogError("[PageManager:Init] 找不到page预制件: " + config.path);
+                ReleaseUnUsedPageId(pageId);
+                return -1;
+            }
+
             // 异步加载管理器
             var asyncHandlerMgr = Global.GetManager<AsyncHandleManager.AsyncHandleManager>();
 

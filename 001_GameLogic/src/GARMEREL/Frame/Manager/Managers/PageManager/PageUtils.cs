@@ -83,10 +83,10 @@ namespace GARMEREL.Frame.Manager.Managers.PageManager
 
             if (rect != null)
             {
-                rect.anchoredPosition = pos;
-                // Set after anchoredPosition; this overwrites the local position with the saved
-                // anchored value, z included.
+                // The local position first puts z back to 0; the anchored position set after it
+                // restores the saved place relative to the anchors.
                 rect.localPosition = pos;
+                rect.anchoredPosition = pos;
                 rect.sizeDelta = size;
                 rect.localScale = scale;
             }

@@ -39,8 +39,12 @@ namespace GARMEREL.Frame.Manager.Managers.PageManager
             if (mainCamera != null && uiCamera != null)
             {
                 // Runs again on every scene load because a new scene brings a new main camera, and
-                // URP's camera stack has to list the UI camera as an overlay.
-                mainCamera.GetUniversalAdditionalCameraData().cameraStack.Add(uiCamera);
+                // URP's camera stack has to list the UI camera as an overlay, once.
+                var cameraStack = mainCamera.GetUniversalAdditionalCameraData().cameraStack;
+                if (!cameraStack.Contains(uiCamera))
+                {
+                    cameraStack.Add(uiCamera);
+                }
             }
         }
     }

@@ -74,14 +74,15 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
                 if (item.timeLeft > 0)
                 {
                     item.timeLeft--;
-                    if (item.timeLeft <= 0)
+                }
+                // An entry with a delay of 0 is due at once.
+                if (item.timeLeft <= 0)
+                {
+                    // The handle may already be gone; TryRecycleHandle keeps it if TryRelease
+                    // refuses.
+                    if (managedMap.TryGetValue(item.path, out var handle))
                     {
-                        // The handle may already be gone; TryRecycleHandle keeps it if TryRelease
-                        // refuses.
-                        if (managedMap.TryGetValue(item.path, out var handle))
-                        {
-                            TryRecycleHandle(item.path, handle);
-                        }
+                        TryRecycleHandle(item.path, handle);
                     }
                 }
             }
@@ -204,6 +205,10 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
         public void LoadStaticAssets(string[] paths,Action callback=null)
         {
             int count = 0;
+            if (paths.Length == 0)
+            {
+                callback?.Invoke();
+            }
             foreach (var path in paths)
             {
                 LoadStaticAssetAsync(path, (p, o) =>
