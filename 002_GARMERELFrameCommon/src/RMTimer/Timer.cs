@@ -176,9 +176,9 @@ namespace GARMEREL.Frame.Common.RMTimer {
         /// <summary>
         /// 开始运行
         /// </summary>
-        /// <param name="tyep">Type.</param>
-        public void Play(TimerType tyep) {
-            var handle = handlerMap[tyep];
+        /// <param name="type">Type.</param>
+        public void Play(TimerType type) {
+            var handle = handlerMap[type];
             handle.Play();
         }
 
