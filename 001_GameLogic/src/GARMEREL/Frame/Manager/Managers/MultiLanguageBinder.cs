@@ -36,9 +36,9 @@ namespace GARMEREL.Frame.Manager.Managers
                 }
                 else
                 {
-                    value= Global.MultiLanguageManager.GetValue(content.id);;
+                    value= Global.MultiLanguageManager.GetValue(content.id);
                 }
-                ((target as TextMeshProUGUI)!).text = value;
+                (target as TextMeshProUGUI).text = value;
             }
             
             else if (typeof(T) == typeof(Image))
@@ -73,7 +73,7 @@ namespace GARMEREL.Frame.Manager.Managers
                 }
 
                 var sprite = Global.ResourceManager.LoadAsset<Texture2D>(item.value).ToSprite();
-                ((target as SpriteRenderer)!).sprite = sprite;
+                (target as SpriteRenderer).sprite = sprite;
             }
         }
     }

@@ -122,7 +122,7 @@ namespace GARMEREL.Frame.Manager.Managers.PageManager
             Dictionary<string, Type> pageScripts = new Dictionary<string, Type>();
 
             //收集所有继承自pagescriptbase的类
-            Type[] types = GetType().Assembly.GetTypes().ToArray();
+            Type[] types = GetType().Assembly.GetTypes();
 
             // Abstract subclasses are collected too; that only matters if a config names one,
             // because Activator.CreateInstance then throws.

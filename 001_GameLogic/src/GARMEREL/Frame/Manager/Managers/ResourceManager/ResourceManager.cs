@@ -195,7 +195,7 @@ namespace GARMEREL.Frame.Manager.Managers.ResourceManager
         {
             foreach (var handle in pack.SourceHandles.Select(item => item as ResourceLoadHandle))
             {
-                UnloadAsset(handle!.Path);
+                UnloadAsset(handle.Path);
             }
         }
 
