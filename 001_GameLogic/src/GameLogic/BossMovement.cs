@@ -46,8 +46,6 @@ namespace GameLogic
                 return;
             }
 
-            var speed = this.speed;
-
             var direction = target.position - transform.position;
             // Y is flattened so the boss chases only across the ground. Vertical velocity is kept
             // below so gravity still applies.

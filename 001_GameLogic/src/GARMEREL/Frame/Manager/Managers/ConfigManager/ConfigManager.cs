@@ -96,8 +96,7 @@ namespace GARMEREL.Frame.Manager.Managers.ConfigManager
             else
             {
                 string gameConfigJsonStr = File.ReadAllText(gameConfigPath);
-                var config = JsonMapper.ToObject<GameConfig>(gameConfigJsonStr);
-                return config;
+                return JsonMapper.ToObject<GameConfig>(gameConfigJsonStr);
             }
         }
 

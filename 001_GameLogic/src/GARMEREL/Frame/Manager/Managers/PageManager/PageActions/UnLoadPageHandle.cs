@@ -41,7 +41,7 @@ namespace GARMEREL.Frame.Manager.Managers.PageManager.PageActions
                     break;
                 }
             }
-            var obj = stack.Pop();
+            stack.Pop();
             handle.UnLoad();
 
             // Set to null rather than removed, so the other ids keep their list positions and the
