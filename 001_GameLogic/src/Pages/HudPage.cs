@@ -20,12 +20,12 @@ namespace Pages
         private int index = 0;
         private float lastTime = 0;
 
-        private Image aimPot;
+        private Image aimPoint;
         private TextMeshProUGUI tip;
         private TextMeshProUGUI talk;
         private TextMeshProUGUI warning;
         private AudioSource audio;
-        private LanguageItem[] resultContext;
+        private LanguageItem[] resultContents;
         
         public override void OnInit(PageHandle pageHandle)
         {
@@ -34,11 +34,11 @@ namespace Pages
             talk = handle.GetChild("typewriter.text").GetComponent<TextMeshProUGUI>();
             warning = handle.GetChild("typewriter.text").GetComponent<TextMeshProUGUI>();
             audio = handle.GetChild<AudioSource>("audio");
-            aimPot = handle.GetChild<Image>("Image");
+            aimPoint = handle.GetChild<Image>("Image");
             
             handle.GetChild<Button>("results.exit").onClick.AddListener(Restart);
 
-            resultContext = new[] { Global.MultiLanguageManager.GetItem(121), Global.MultiLanguageManager.GetItem(122), Global.MultiLanguageManager.GetItem(123), Global.MultiLanguageManager.GetItem(124) };
+            resultContents = new[] { Global.MultiLanguageManager.GetItem(121), Global.MultiLanguageManager.GetItem(122), Global.MultiLanguageManager.GetItem(123), Global.MultiLanguageManager.GetItem(124) };
         }
         
          public void ShowText(string text)
@@ -78,7 +78,7 @@ namespace Pages
 
          public override void OnUpdate()
          {
-             CheckAimPot();
+             CheckAimPoint();
              UpdateTypeWriter();
          }
 
@@ -128,9 +128,9 @@ namespace Pages
              TypeAWord();
          }
          
-         private void CheckAimPot()
+         private void CheckAimPoint()
          {
-             aimPot.enabled = (Cursor.lockState == CursorLockMode.Locked);
+             aimPoint.enabled = (Cursor.lockState == CursorLockMode.Locked);
          }
          
          private void TypeACharacter()
@@ -207,7 +207,7 @@ namespace Pages
 
              handle.Go.GetComponent<Animator>().Play("ui_result");
              handle.GetChild<TextMeshProUGUI>("results.title").text = Global.MultiLanguageManager.GetValue(120) + resultId;
-             handle.GetChild<TextMeshProUGUI>("results.content").text = resultContext[resultId - 1].value;
+             handle.GetChild<TextMeshProUGUI>("results.content").text = resultContents[resultId - 1].value;
          }
     }
 }

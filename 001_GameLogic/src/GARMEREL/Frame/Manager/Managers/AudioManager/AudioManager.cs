@@ -46,20 +46,20 @@ namespace GARMEREL.Frame.Manager.Managers.AudioManager
         public void PlayBackgroundMusic(string path)
         {
             var obj = Global.ResourceManager.LoadAsset<GameObject>(path);
-            var s1 = obj.GetComponent<AudioSource>();
+            var prefabSource = obj.GetComponent<AudioSource>();
             if (backGroundAudio == null)
             {
-                var aso = GameObject.Instantiate(obj);
-                aso.name = "bgm";
-                Object.DontDestroyOnLoad(aso);
-                backGroundAudio = aso.GetComponent<AudioSource>();
+                var go = GameObject.Instantiate(obj);
+                go.name = "bgm";
+                Object.DontDestroyOnLoad(go);
+                backGroundAudio = go.GetComponent<AudioSource>();
             }
             else
             {
                 backGroundAudio.Stop();
                 // A reused source takes its settings from the prefab's AudioSource; when bgm is
                 // first created it keeps the settings it was instantiated with.
-                CopyAudioSource(s1, backGroundAudio);
+                CopyAudioSource(prefabSource, backGroundAudio);
             }
 
             backGroundAudio.Play();
@@ -68,23 +68,23 @@ namespace GARMEREL.Frame.Manager.Managers.AudioManager
         public void PlayAudio(string path, Vector3 position = default)
         {
             var obj = Global.ResourceManager.LoadAsset<GameObject>(path);
-            var s1 = obj.GetComponent<AudioSource>();
+            var prefabSource = obj.GetComponent<AudioSource>();
             AudioSource source;
 
             // The pool only grows until maxAfxCount; after that the oldest source is cut off and
             // reused, so at most that many effects play at once.
             if (audioSourcePool.Count < InitConfig.Config.maxAfxCount)
             {
-                var aso = GameObject.Instantiate(obj);
-                aso.name = "afx";
-                Object.DontDestroyOnLoad(aso);
-                source = aso.GetComponent<AudioSource>();
+                var go = GameObject.Instantiate(obj);
+                go.name = "afx";
+                Object.DontDestroyOnLoad(go);
+                source = go.GetComponent<AudioSource>();
             }
             else
             {
                 source = audioSourcePool.Dequeue();
                 source.Stop();
-                CopyAudioSource(s1, source);
+                CopyAudioSource(prefabSource, source);
             }
 
             source.transform.position = position;
