@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using GARMEREL.Frame.Common.Debugger;
 using GARMEREL.Frame.Common.RMTimer;
