@@ -210,11 +210,8 @@ namespace GARMEREL.Frame.Common.Debugger {
         /// </summary>
         /// <returns>The time.</returns>
         static String GetTime() {
-            DateTime time = DateTime.Now;
-            // DateTime.Now is already local, so ToLocalTime leaves the value unchanged; the
-            // printed format follows the current culture.
-            time = time.ToLocalTime();
-            return time.ToString();
+            // The printed format follows the current culture.
+            return DateTime.Now.ToString();
         }
         #endregion Private Methods
     }
