@@ -38,7 +38,6 @@ namespace GARMEREL.Frame.Manager.Managers.AudioManager
             to.maxDistance = from.maxDistance;
             to.minDistance = from.minDistance;
             to.playOnAwake = from.playOnAwake;
-            to.spatialize = from.spatialize;
             to.spatialBlend = from.spatialBlend;
             to.spatializePostEffects = from.spatializePostEffects;
         }
