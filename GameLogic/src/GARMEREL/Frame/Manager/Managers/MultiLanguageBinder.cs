@@ -72,8 +72,7 @@ namespace GARMEREL.Frame.Manager.Managers
                     return;
                 }
 
-                var sprite = Global.ResourceManager.LoadAsset<Texture2D>(item.value).ToSprite();
-                (target as SpriteRenderer).sprite = sprite;
+                (target as SpriteRenderer).sprite = Global.ResourceManager.LoadAsset<Texture2D>(item.value).ToSprite();
             }
         }
     }
